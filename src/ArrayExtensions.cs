@@ -1,0 +1,65 @@
+using System;
+using UnityEngine;
+using Random = UnityEngine.Random;
+
+public static class ArrayExtensions {
+	public static T RandomItem<T>(this T[] array) {
+		// Integer Range excludes the maximum, so every index is valid; an empty array throws.
+		return array[Random.Range(0, array.Length)];
+	}
+
+	public static T[] RandomArray<T>(this T[] array, int count) {
+		T[] array2 = new T[count];
+		for (int i = 0; i < count; i++) {
+			// Uniqueness is only enforced when count is below the length; otherwise duplicates are
+			// allowed so the retry loop can always finish.
+			if (count < array.Length) {
+				T t = array.RandomItem<T>();
+				// Contains skips null slots, so null elements can repeat.
+				while (array2.Contains(t)) {
+					t = array.RandomItem<T>();
+				}
+				array2[i] = t;
+			} else {
+				array2[i] = array.RandomItem<T>();
+			}
+		}
+		return array2;
+	}
+
+	public static T[] RandomArray<T>(this T[] array, int count, bool canRepeat) {
+		T[] array2 = new T[count];
+		for (int i = 0; i < count; i++) {
+			if (count < array.Length) {
+				T t = array.RandomItem<T>();
+				// With canRepeat set this behaves like plain random picks.
+				if (!canRepeat) {
+					while (array2.Contains(t)) {
+						t = array.RandomItem<T>();
+					}
+				}
+				array2[i] = t;
+			} else {
+				array2[i] = array.RandomItem<T>();
+			}
+		}
+		return array2;
+	}
+
+	public static bool Contains<T>(this T[] array, T obj) {
+		for (int i = 0; i < array.Length; i++) {
+			if (array[i] != null && array[i].Equals(obj)) {
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public static Transform[] Childs(this Transform transform) {
+		Transform[] array = new Transform[transform.childCount];
+		for (int i = 0; i < transform.childCount; i++) {
+			array[i] = transform.GetChild(i);
+		}
+		return array;
+	}
+}

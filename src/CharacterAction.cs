@@ -1,0 +1,30 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class CharacterAction {
+	public void Act() {
+		foreach (CharacterAction.AnimationEvent animationEvent in this.events) {
+			// A null go throws here; PlayAnimation fills nulls in only after Act has already run.
+			animationEvent.go.BroadcastMessage(animationEvent.functionName);
+		}
+	}
+
+	public string name;
+	public string animationName;
+	public bool interrupt;
+	public bool mustEnd;
+	public float speed = 1f;
+	public float blendTime;
+	public CharacterAction.AnimationEvent[] events;
+
+	[Serializable]
+	public class AnimationEvent {
+		public GameObject go;
+		public string functionName;
+		/// <summary>
+		/// Delay is not read here.
+		/// </summary>
+		public float delay;
+	}
+}

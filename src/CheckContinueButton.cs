@@ -1,0 +1,49 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.Events;
+
+public class CheckContinueButton : MonoBehaviour
+{
+	public ShopItem DeadAnimalImage = null;
+	XPPuCRDflAv2580csKrO50624076uWsomA reward;
+	bool isActive = false;
+
+	void OnEnable()
+	{
+		// The button stays enabled only outside scene 0 and when a network is reachable; otherwise
+		// it disables itself at the end of OnEnable.
+		if (SceneManager.GetActiveScene().buildIndex != 0 && Application.internetReachability != NetworkReachability.NotReachable)
+		{
+			isActive = true;
+			reward = GetComponent<XPPuCRDflAv2580csKrO50624076uWsomA>();
+			if (reward)
+			{
+				reward.onShow.AddListener(Resurrect);
+			}
+		}
+
+		if (DeadAnimalImage != null)
+		{
+			DeadAnimalImage.OnStart();
+		}
+		
+		gameObject.SetActive(isActive);
+	}
+
+	void OnDisable()
+	{
+		if (reward)
+		{
+			reward.onShow.RemoveListener(Resurrect);
+		}
+	}
+
+	void Resurrect()
+	{
+		// Resurrection happens only for reward type 1.
+		if (isActive && eslrqLhtkPv4284Nm5090X2391.GameManager.Instance != null && reward.rewardType == 1)
+		{
+			eslrqLhtkPv4284Nm5090X2391.GameManager.Instance.Resurrect();
+		}
+	}
+}
