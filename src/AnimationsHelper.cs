@@ -46,10 +46,10 @@ public class AnimationsHelper : MonoBehaviour {
 		for (int i = 0; i < this.actions.Length; i++) {
 			// Only the first action with a matching name runs.
 			if (this.actions[i].name == _name) {
-				this.actions[i].Act();
 				if (this.PlayAnimation(this.actions[i])) {
 					this.currentAction = this.actions[i];
 				}
+				this.actions[i].Act();
 				break;
 			}
 		}

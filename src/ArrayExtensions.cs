@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
@@ -6,6 +7,11 @@ public static class ArrayExtensions {
 	public static T RandomItem<T>(this T[] array) {
 		// Integer Range excludes the maximum, so every index is valid; an empty array throws.
 		return array[Random.Range(0, array.Length)];
+	}
+
+	public static T RandomItem<T>(this List<T> list) {
+		// An empty list gives default(T), so callers can check for null.
+		return list.Count == 0 ? default(T) : list[Random.Range(0, list.Count)];
 	}
 
 	public static T[] RandomArray<T>(this T[] array, int count) {

@@ -5,7 +5,7 @@ using UnityEngine;
 public class CharacterAction {
 	public void Act() {
 		foreach (CharacterAction.AnimationEvent animationEvent in this.events) {
-			// A null go throws here; PlayAnimation fills nulls in only after Act has already run.
+			// A null go throws here; ApplyAction has PlayAnimation fill nulls in before Act runs.
 			animationEvent.go.BroadcastMessage(animationEvent.functionName);
 		}
 	}

@@ -102,9 +102,9 @@ public class CheatsFullVersion : MonoBehaviour
 
                 isCheatsActivated = true;
             }
-            else if (eslrqLhtkPv4284Nm5090X2391.GameManager.Instance)
+            else if (GameCore.GameManager.Instance)
             {
-                eslrqLhtkPv4284Nm5090X2391.GameManager.Instance.AddMoney(10000);
+                GameCore.GameManager.Instance.AddMoney(10000);
             }
 
             taps = 0;

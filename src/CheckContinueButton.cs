@@ -41,9 +41,9 @@ public class CheckContinueButton : MonoBehaviour
 	void Resurrect()
 	{
 		// Resurrection happens only for reward type 1.
-		if (isActive && eslrqLhtkPv4284Nm5090X2391.GameManager.Instance != null && reward.rewardType == 1)
+		if (isActive && GameCore.GameManager.Instance != null && reward.rewardType == 1)
 		{
-			eslrqLhtkPv4284Nm5090X2391.GameManager.Instance.Resurrect();
+			GameCore.GameManager.Instance.Resurrect();
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using GameCore;
 using UnityEngine.UI;
 
 /// <summary>

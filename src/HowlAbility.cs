@@ -12,6 +12,8 @@ public class HowlAbility : ActiveAbility
 
         endurance = GetAbility<Endurance>();
         move = GetAbility<MoveAbility>();
+
+        AddActivator(this);
     }
 
     public override void Act()

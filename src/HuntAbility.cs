@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using GameCore;
 
 /// <summary>
 /// A leap onto the nearest small neutral bot within huntRadius. It is rescanned every second, and a

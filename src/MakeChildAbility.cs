@@ -1,4 +1,5 @@
 using UnityEngine;
+using GameCore;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -340,6 +341,7 @@ public class MakeChildAbility : ActiveAbility
             childs.Add(childAbility);
             childAbility.home = home;
             childAbility.parent = this;
+            childAbility.parentFemale = female;
         }
         return childAbility;
     }

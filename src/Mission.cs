@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using quaridor.games.animal;
 
 public class Mission : MonoBehaviour
 {
@@ -18,7 +17,7 @@ public class Mission : MonoBehaviour
     /// </summary>
     public static Mission Instance { get { return MissionManager.Instance.currentMission; } }
 
-    public static bool Progress(TaskType progressType, int count)
+    public static bool Progress(TaskType progressType, int count = 1)
     {
         if (MissionManager.Instance == null) return false;
 
@@ -110,6 +109,7 @@ public class Mission : MonoBehaviour
             {
                 PlayerPrefs.SetInt("Mission_" + name + "_progress", 0);
                 MissionManager.Instance.NextMission();
+                return;
             }
             else
             {

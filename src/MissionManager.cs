@@ -154,17 +154,19 @@ public class MissionManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// An index past the end wraps to 0; a negative index is not handled. Unlike NextMission, this
-    /// does not move the win-event subscription.
+    /// An index past the end wraps to 0; a negative index is not handled. Like NextMission, this
+    /// moves the win-event subscription.
     /// </summary>
     public void SetMission(int index, bool isAgeChanged = false) {
         if (index >= levels.Length) {
             index = 0;
         }
 
+        HdZT5983INP5344khiTl5712VDefcLRmGJtgq.OnWinLevel -= currentMission.CompleteCurrentTask;
         currentMission.gameObject.SetActive(false);
         levels[index].gameObject.SetActive(true);
         currentMission = levels[index];
+        HdZT5983INP5344khiTl5712VDefcLRmGJtgq.OnWinLevel += currentMission.CompleteCurrentTask;
         currentLevel = index;
 
         // Mission.Instance is used here right after the swap, so the age reset depends on it

@@ -83,20 +83,20 @@ public class PoisonAttackAbility : SuperAttackAbility
 				// predator.
 				if(enemyHealth.GetAbility<AgressiveAbility>() == null)
 				{
-					eslrqLhtkPv4284Nm5090X2391.GameManager.Instance.AddMoney(25);
+					GameCore.GameManager.Instance.AddMoney(25);
           Mission.Progress(TaskType.KillPeacefulAnimal, 1);
 				}
 				else
 				{
 					if(enemyHealth.GetAbility<BossAbility>() != null)
 					{
-						eslrqLhtkPv4284Nm5090X2391.GameManager.Instance.AddMoney(100);
+						GameCore.GameManager.Instance.AddMoney(100);
 						Mission.Progress(TaskType.KillPredator, 1);
             Mission.Progress(TaskType.KillBoss, 1);
           }
           else
 					{
-            eslrqLhtkPv4284Nm5090X2391.GameManager.Instance.AddMoney(50);
+            GameCore.GameManager.Instance.AddMoney(50);
             Mission.Progress(TaskType.KillPredator, 1);
           }
 				}

@@ -142,8 +142,8 @@ namespace GameCore
         {
             Debug.Log("<color=yellow><b>Уровень " + (PlayerPrefs.GetInt("currentLevel") + 1) + " загружен</b></color>");
             Time.timeScale = 1;
-            // The level index stops at levelMax, so the last level reloads itself.
-            if (PlayerPrefs.GetInt("currentLevel") < PlayerPrefs.GetInt("levelMax"))
+            // The level index stops at levelMax - 1, so the last level reloads itself.
+            if (PlayerPrefs.GetInt("currentLevel") + 1 < PlayerPrefs.GetInt("levelMax"))
             { 
                 PlayerPrefs.SetInt("currentLevel", PlayerPrefs.GetInt("currentLevel") + 1);
             }
@@ -260,10 +260,11 @@ namespace GameCore
 
             // The stored star count only ever rises, so replaying with a lower score keeps the
             // best result.
-            if (PlayerPrefs.GetInt("levelStars" + PlayerPrefs.GetInt("levelCurrent").ToString()) < stars)
+            if (PlayerPrefs.GetInt("levelStars" + PlayerPrefs.GetInt("currentLevel").ToString()) < stars)
             {
-                PlayerPrefs.SetInt("levelStars" + PlayerPrefs.GetInt("levelCurrent").ToString(), stars);
+                PlayerPrefs.SetInt("levelStars" + PlayerPrefs.GetInt("currentLevel").ToString(), stars);
             }
+            HdZT5983INP5344khiTl5712VDefcLRmGJtgq.WinLevel();
         }
 
         public void Lose()
@@ -411,7 +412,8 @@ namespace GameCore
 
 		public void AddMoney(string key)
 		{
-
+			GameRewardsController.Reward reward = GameRewardsController.Instance != null ? GameRewardsController.Instance.rewards.Find(o => o.name == key) : null;
+			if (reward != null) AddMoney(reward.value);
 		}
 
 		/// <summary>

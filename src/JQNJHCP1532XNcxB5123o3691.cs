@@ -1,0 +1,4 @@
+public static class JQNJHCP1532XNcxB5123o3691
+{
+    public static bool cheats;
+}

@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The reach of an animal: what is inside is offered to every checker as it enters and taken back
+/// as it leaves.
+/// </summary>
+public class PlayerTriggerCollider : MonoBehaviour
+{
+    public List<Ability> itemCheckers = new List<Ability>();
+    public List<GameObject> collidedObjects = new List<GameObject>();
+
+    void OnTriggerEnter(Collider other)
+    {
+        var item = other.gameObject;
+        // Destroyed objects never leave, so they are dropped here.
+        collidedObjects.RemoveAll(o => o == null);
+        if ( collidedObjects.Contains(item) ) return;
+
+        collidedObjects.Add(item);
+        foreach ( var checker in itemCheckers.ToArray() )
+            checker.CheckItem(item);
+    }
+
+    void OnTriggerExit(Collider other)
+    {
+        var item = other.gameObject;
+        collidedObjects.Remove(item);
+        foreach ( var checker in itemCheckers.ToArray() )
+            checker.UncheckItem(item);
+    }
+}
