@@ -56,7 +56,10 @@ public static class Scenes
         ally.GetComponent<Satiety>().drainSpeed = 0.1f;
         var child = Beast<Animal>("Child", prefabs, Animal.Side.Player, 0.7f, typeof(ChildAbility), typeof(AllyAbility), typeof(PathFindAbility), typeof(Satiety));
         child.GetComponent<PathFindAbility>().stopDistance = 1;
-        child.GetComponent<Satiety>().drainSpeed = 2;
+        // Young are fed while they grow: GrabAbility looks for them among "ally"-tagged animals.
+        child.tag = "ally";
+        // Unfed young starve (in 16.7 s) before their growing time (20 s) runs out; a feed saves them.
+        child.GetComponent<Satiety>().drainSpeed = 6;
         var birth = Particles("MakeChildParticles", prefabs);
         var growUp = Particles("GrowUpParticles", prefabs);
 
@@ -82,7 +85,7 @@ public static class Scenes
         missions.pauseMissionName = Label("PauseMissionName", gm.panels[1].gameObjects[0].transform);
         Mission(missions, "Mission0", 50, Job(TaskType.Eat, "Eat 1 times"), Job(TaskType.KillPeacefulAnimal, "Kill 1 peaceful animals"));
         Mission(missions, "Mission1", 100, Job(TaskType.FindFemale, "Find a female"), Job(TaskType.KillPredator, "Kill 1 predators"));
-        Mission(missions, "Mission2", 150, Job(TaskType.MakeAChild, "Make a child"), Job(TaskType.GrowAChild, "Grow a child"));
+        Mission(missions, "Mission2", 150, Job(TaskType.MakeAChild, "Make a child"), Job(TaskType.GrowAChild, "Grow a child")).launchNext = true;
 
         // The Player: its abilities, reach, camera rig and the ability buttons of the game panel.
         var player = Beast<Player>("Player", null, Animal.Side.Player, 2, typeof(Satiety), typeof(Endurance));
@@ -104,6 +107,7 @@ public static class Scenes
         var move = p.GetComponent<MoveAbility>();
         move.moveSpeed = 3;
         move.layerMask = 1 << ground.layer;
+        move.moveSound = new AudioClip { name = "Steps" };
         var camX = Obj("CamRigX", p.transform).transform;
         var camY = Obj("CamRigY", camX, V(0, 1, 0)).transform;
         var rotate = p.AddComponent<RotateCamAbility>();
@@ -133,6 +137,9 @@ public static class Scenes
         grab.triggerCollider = triggerCollider;
         grab.mouth = mouth;
         grab.buttonImage = grab.button.GetComponent<Image>();
+        grab.grabSprite = grab.buttonImage.sprite = new Sprite { name = "Grab" };
+        grab.releaseSprite = new Sprite { name = "Release" };
+        grab.feedSprite = new Sprite { name = "Feed" };
         p.AddComponent<PredatorAbility>().triggerCollider = triggerCollider;
         Active<GetAllysAbility>(p, buttons, "AllyButton", 1).triggerCollider = triggerCollider;
         var makeChild = Active<MakeChildAbility>(p, buttons, "ChildButton", 1);
@@ -154,6 +161,10 @@ public static class Scenes
         effects.AgeParticle = Particles("AgeParticle", particles);
         effects.SuperAttackAbility = charge;
         effects.SuperAttackParticle = Particles("SuperAttackParticle", particles);
+        // The poison attack plays the same super-attack particle through a controller of its own.
+        var poisonEffects = particles.gameObject.AddComponent<PlayerParticlesController>();
+        poisonEffects.SuperAttackAbility = poison;
+        poisonEffects.SuperAttackParticle = effects.SuperAttackParticle;
 
         // The camera rig leaves its place under the Player at Awake and follows it from there.
         var rig = Obj("CameraRig", camY);
@@ -282,6 +293,9 @@ public static class Scenes
         gm.otherCamera = cams[1];
         gm.backgroundCamImage = Add<RawImage>("BackgroundImage", ui);
         gm.backgroundCamImage.gameObject.SetActive(false);
+        // The UI sound that SoundPlay plays by its object's name.
+        gm.soundEffects = Add<AudioSource>("SoundEffects", ui);
+        gm.soundEffects.clip = new AudioClip { name = "Click" };
 
         uiController.moneyText = Label("MoneyText", ui);
         gm.infoText = Label("InfoText", ui);
@@ -332,7 +346,10 @@ public static class Scenes
         Btn("NextButton", win.transform, gm.ButtonNextLevel);
         Btn("WinMenuButton", win.transform, gm.ButtonMainMenu);
         var lose = Panel("LosePanel", ui);
-        lose.AddComponent<OpenLosePanel>();
+        var deadAnimal = Add<ShopItem>("DeadAnimalImage", lose.transform);
+        deadAnimal.icon = deadAnimal.gameObject.AddComponent<Image>();
+        deadAnimal.sprite = shopItem.sprite;
+        lose.AddComponent<OpenLosePanel>().DeadAnimalImage = deadAnimal;
         var resume = Btn("ContinueButton", lose.transform, null);
         resume.gameObject.AddComponent<CheckContinueButton>();
         var ad = resume.gameObject.AddComponent<XPPuCRDflAv2580csKrO50624076uWsomA>();
@@ -472,11 +489,12 @@ public static class Scenes
         return food;
     }
 
-    static void Mission(MissionManager manager, string name, int reward, params Task[] tasks)
+    static Mission Mission(MissionManager manager, string name, int reward, params Task[] tasks)
     {
         var mission = Add<Mission>(name, manager.transform);
         mission.winReward = reward;
         mission.tasks = new List<Task>(tasks);
+        return mission;
     }
 
     static Task Job(TaskType type, string name)

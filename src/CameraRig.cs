@@ -37,10 +37,15 @@ public class CameraRig : MonoBehaviour
             float newX = Mathf.Lerp(rigReplacer.eulerAngles.x, originRotation.x, 0.5f);
 
             // Euler angles wrap at 360; with a placeholder at 10 and an origin at 350, the raw
-            // midpoint would be 180, and adding 360 gives 360 instead.
+            // midpoint would be 180, and adding 360 gives 360 instead (the other way round, 360 is
+            // taken off).
             if (rigReplacer.eulerAngles.x < 180f && originRotation.x > 180f)
             {
                 newX = Mathf.Lerp(rigReplacer.eulerAngles.x + 360f, originRotation.x, 0.5f);
+            }
+            else if (rigReplacer.eulerAngles.x > 180f && originRotation.x < 180f)
+            {
+                newX = Mathf.Lerp(rigReplacer.eulerAngles.x - 360f, originRotation.x, 0.5f);
             }
 
             selfTransform.rotation = Quaternion.Euler(rigReplacer.eulerAngles.Y(newX, 0f));

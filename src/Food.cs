@@ -105,6 +105,7 @@ public class Food : MonoBehaviour
                 {
                     // Infinite food resets its progress and is never used up.
                     progress = 0f;
+                    return 1f - oldProgress;
                 }
 
                 

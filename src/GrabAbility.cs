@@ -94,7 +94,7 @@ public class GrabAbility : ActiveAbility
             {
                 buttonImage.sprite = grabSprite;
 
-                if ( makeChildAbility != null && childs.Count > 0 )
+                if ( makeChildAbility != null && childs.Exists(o => o != null && o.active) )
                 {
                     // Fed food is sent far below the world instead of being destroyed, so other
                     // references to it stay valid.

@@ -172,7 +172,7 @@ public class MissionManager : MonoBehaviour {
         // Mission.Instance is used here right after the swap, so the age reset depends on it
         // resolving to the newly active mission.
         if (isAgeChanged) {
-            for (int i = 1; i < Mission.Instance.tasks.Count; i++) {
+            for (int i = 0; i < Mission.Instance.tasks.Count; i++) {
                 Mission.Instance.tasks[i].ResetProgress();
             }
             Mission.Instance.currentTask = 0;

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Hits every living animal of another side in the trigger once, for baseAttackValue plus
-/// addAttackValue per level, through AttackAbility's hit.
+/// addAttackValue per level, through AttackAbility's hit (PoisonAttackAbility makes that hit itself).
 /// </summary>
 public class SuperAttackAbility : ActiveAbility
 {
@@ -29,6 +29,8 @@ public class SuperAttackAbility : ActiveAbility
 
         if ( SuperAttackEvent != null )
             SuperAttackEvent();
+
+        if ( this is PoisonAttackAbility ) return;
 
         foreach ( var item in triggerCollider.collidedObjects )
         {

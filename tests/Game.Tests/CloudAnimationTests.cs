@@ -1,0 +1,139 @@
+using System;
+using System.IO;
+using GameCore;
+using UnityEngine;
+using Xunit;
+
+public class CloudAnimationTests
+{
+    [Fact]
+    public void CloudBalanceSetsFoodMoneyAndRewards()
+    {
+        string before = Environment.GetEnvironmentVariable("CLOUD_FOLDER");
+        string folder = Cloud("name,health,satiety,isSpecial\nApple,7,33,true\nPear,1,1,false",
+            "name,value\nREWARD,120\nAMAZON,777", "name,value\nHUNT,40\nEGG,5");
+        try
+        {
+            TestGame.Load();
+            var apple = TestGame.Get<Food>("Apple");
+            Assert.Equal(new[] { 7f, 33f }, new[] { apple.healthRestore, apple.satietyRestore });
+            Assert.True(apple.isSpecial);
+            Assert.Equal(20, TestGame.Get<Food>("Meat").healthRestore);
+            Assert.Equal(120, GameManager.Instance.standartReward);
+            Assert.Equal(777, GameManager.Instance.paidVersionStartMoney);
+            Assert.Equal("HUNT 40, CHILD 50, EGG 5", Rewards());
+
+            // AMAZON only the first time; the reward sheet goes on updating.
+            File.WriteAllText(Path.Combine(folder, "balance", "Rewards.csv"), "name,value\nCHILD,70");
+            TestGame.Do("load Game");
+            Assert.Equal(120, GameManager.Instance.standartReward);
+            Assert.Equal(10000, GameManager.Instance.paidVersionStartMoney);
+            Assert.Equal("HUNT 40, CHILD 70, EGG 5", Rewards());
+            TestGame.NoExceptions();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("CLOUD_FOLDER", before);
+        }
+    }
+
+    [Fact]
+    public void NoSettingOrNoSheetLoadsNothing()
+    {
+        string before = Environment.GetEnvironmentVariable("CLOUD_FOLDER");
+        try
+        {
+            Environment.SetEnvironmentVariable("CLOUD_FOLDER", null);
+            TestGame.Load();
+            Assert.Equal(5, TestGame.Get<Food>("Apple").healthRestore);
+            Assert.Equal(100, GameManager.Instance.standartReward);
+            Assert.Equal(10000, GameManager.Instance.paidVersionStartMoney);
+            Assert.Equal("HUNT 25, CHILD 50", Rewards());
+
+            // Only the food sheet; rewards not wanted from the cloud.
+            Cloud("name,health,satiety,isSpecial\nMeat,9,9,false", null, "name,value\nHUNT,1");
+            GameRewardsController.Instance.loadFromCloud = false;
+            CloudHelper.Instance.LoadData();
+            Assert.Equal(9, TestGame.Get<Food>("Meat").healthRestore);
+            Assert.Equal(100, GameManager.Instance.standartReward);
+            Assert.Equal("HUNT 25, CHILD 50", Rewards());
+            TestGame.NoExceptions();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("CLOUD_FOLDER", before);
+        }
+    }
+
+    [Fact]
+    public void LegacyActionSendsItsEventAndQueuesBehindAMustEnd()
+    {
+        TestGame.Load(tutorialShown: false);
+        var model = TestGame.Find("AnimatedProp").GetComponentInChildren<Animation>().gameObject;
+        var animation = model.GetComponent<Animation>();
+        var helper = TestGame.Get<AnimationsHelper>("AnimatedProp");
+        // The Wave event has no target: it reaches the model's click, here wired to leave the tutorial.
+        var click = model.GetComponent<ClickBehaviour>();
+        click.clickObject = GameManager.Instance.gameObject;
+        click.clickFunction = "ExitTutorial";
+        Assert.Equal(GameManager.GameState.Tutorial, GameManager.Instance.state);
+
+        TestGame.Do("call AnimatedProp AnimationsHelper SetTrigger Wave");
+        Assert.Equal(GameManager.GameState.Game, GameManager.Instance.state);
+        Assert.Equal("Wave", helper.currentAction.name);
+        Assert.True(animation.IsPlaying("wave"));
+
+        // Wave must end: Idle waits behind it, then the current action follows the clip.
+        TestGame.Do("call AnimatedProp AnimationsHelper SetBool Idle true");
+        Assert.Equal("Wave", helper.currentAction.name);
+        TestGame.Do("wait 1");
+        Assert.True(animation.IsPlaying("idle"));
+        Assert.Equal("Idle", helper.currentAction.name);
+        TestGame.NoExceptions();
+    }
+
+    [Fact]
+    public void InterruptPlaysAtItsSpeedAndAnAnimatorTakesTheCalls()
+    {
+        TestGame.Load();
+        var animation = TestGame.Find("AnimatedProp").GetComponentInChildren<Animation>();
+        var helper = TestGame.Get<AnimationsHelper>("AnimatedProp");
+        helper.actions[1].mustEnd = false;
+        helper.actions[1].speed = 2;
+
+        TestGame.Do("call AnimatedProp AnimationsHelper SetTrigger Wave", "call AnimatedProp AnimationsHelper SetTrigger Idle");
+        Assert.True(animation.IsPlaying("idle"));
+        TestGame.Do("call AnimatedProp AnimationsHelper SetTrigger Wave", "wait 0.4");
+        Assert.True(animation.IsPlaying("wave"));
+        TestGame.Do("wait 0.2");
+        Assert.False(animation.IsPlaying("wave"));
+
+        var withAnimator = TestGame.Find("Player").AddComponent<AnimationsHelper>();
+        withAnimator.SetTrigger("jump");
+        withAnimator.SetBool("run", true);
+        var animator = TestGame.Find("Player").GetComponentInChildren<Animator>();
+        Assert.True(animator.GetBool("jump") && animator.GetBool("run"));
+        TestGame.NoExceptions();
+    }
+
+    static string Rewards()
+    {
+        return string.Join(", ", GameRewardsController.Instance.rewards.ConvertAll(r => r.name + " " + r.value));
+    }
+
+    /// <summary>A cloud folder with the given sheets (null: none), named by the setting.</summary>
+    static string Cloud(string food, string shop, string rewards)
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "tmove-cloud");
+        if (Directory.Exists(folder))
+            Directory.Delete(folder, true);
+        Directory.CreateDirectory(Path.Combine(folder, "balance"));
+        File.WriteAllText(Path.Combine(folder, "config.json"), "{\"CloudBalanceId\": \"balance\"}");
+        string[] sheets = { "Food", food, "ShopParameters", shop, "Rewards", rewards };
+        for (int i = 0; i < sheets.Length; i += 2)
+            if (sheets[i + 1] != null)
+                File.WriteAllText(Path.Combine(folder, "balance", sheets[i] + ".csv"), sheets[i + 1]);
+        Environment.SetEnvironmentVariable("CLOUD_FOLDER", folder);
+        return folder;
+    }
+}
