@@ -196,9 +196,14 @@ public static class Scenes
         Obj("FoodPoint0", foodPoints, V(0, 0.5f, 1.5f));
         Obj("FoodPoint1", foodPoints, V(4, 0.5f, 5));
         Obj("FoodPoint2", foodPoints, V(-4, 0.5f, 5));
+        var meatPoints = Obj("MeatPoints", gp.transform).transform;
+        for (int i = 0; i < 4; i++)
+            Obj("MeatPoint" + i, meatPoints, V(i * 3 - 4.5f, 0.5f, -14));
         gp.items = new List<GamePrefabs.GameItem>
         {
-            new GamePrefabs.GameItem { name = "SpawnedFood", tag = "food", items = new[] { apple.gameObject, meat.gameObject }, pointsContainer = foodPoints }
+            new GamePrefabs.GameItem { name = "SpawnedFood", tag = "food", items = new[] { apple.gameObject, meat.gameObject }, pointsContainer = foodPoints },
+            // Three meats on four points behind the Player; an eaten one comes back at the free point.
+            new GamePrefabs.GameItem { name = "KeptMeat", tag = "food", items = new[] { meat.gameObject }, pointsContainer = meatPoints, spawnAll = false, spawnCount = 3, keepCount = true }
         };
         gp.bots = new[] { rabbit, wolf, bear };
         gp.allys = new[] { ally.gameObject };

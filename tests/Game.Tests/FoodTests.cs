@@ -189,17 +189,15 @@ public class FoodTests
         var points = TestGame.Find("FoodPoints").transform.Childs().Select(p => p.position).ToList();
         Assert.Equal(points, Placed("SpawnedFood"));
 
-        var item = new GamePrefabs.GameItem { name = "Kept", tag = "food", items = new[] { TestGame.Find("Apple") }, pointsContainer = TestGame.Find("FoodPoints").transform, spawnAll = false, spawnCount = 2, keepCount = true };
-        GamePrefabs.Instance.items.Add(item);
-        item.Spawn();
-        var placed = Placed("Kept");
-        Assert.Equal(2, placed.Distinct().Count());
-        Assert.All(placed, p => Assert.Contains(p, points));
+        var meatPoints = TestGame.Find("MeatPoints").transform.Childs().Select(p => p.position).ToList();
+        var placed = Placed("KeptMeat");
+        Assert.Equal(3, placed.Distinct().Count());
+        Assert.All(placed, p => Assert.Contains(p, meatPoints));
 
-        Object.Destroy(item.container.GetChild(0).gameObject);
+        Object.Destroy(TestGame.Find("KeptMeat").transform.GetChild(0).gameObject);
         Object.Destroy(TestGame.Find("SpawnedFood").transform.GetChild(0).gameObject);
         TestGame.Do("wait 0.2");
-        Assert.Equal(points.Except(placed.Take(1)), Placed("Kept").OrderBy(p => points.IndexOf(p)));
+        Assert.Equal(meatPoints.Except(placed.Take(1)), Placed("KeptMeat").OrderBy(p => meatPoints.IndexOf(p)));
         Assert.Equal(2, Placed("SpawnedFood").Count);
         TestGame.NoExceptions();
     }

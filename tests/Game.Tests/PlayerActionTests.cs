@@ -6,16 +6,21 @@ using Xunit;
 
 public class PlayerActionTests
 {
-    // Typed walks to the Rabbit at (8, 0, 0) and to the Wolf at (12, 0, 12).
-    static readonly string[] ToRabbit = { "move 1 0", "wait 1", "move 0 1", "wait 1.7", "move 0 0", "wait 1.1" };
-    static readonly string[] ToWolf = { "move 1 0", "wait 0.5", "move 0 1", "wait 5.1", "move 0 0", "wait 0.1" };
+    // A typed walk to the Rabbit spawned at (12, 0, 12).
+    static readonly string[] ToRabbit = { "move 1 0", "wait 0.5", "move 0 1", "wait 5.1", "move 0 0", "wait 1.1" };
 
     static Health Hp(string name) { return TestGame.Get<Health>(name); }
     static Endurance Stamina { get { return TestGame.Get<Endurance>("Player"); } }
     static Vector3 At(string name) { return TestGame.Find(name).transform.position; }
     static bool Playing(string name) { return TestGame.Get<ParticleSystem>(name).isPlaying; }
     static int Money { get { return GameManager.Instance.scores; } }
-    static void AtWolf() { TestGame.Load(); TestGame.Do(ToWolf); }
+
+    static void AtWolf()
+    {
+        TestGame.Load();
+        Object.Instantiate(GamePrefabs.Instance.bots[1], new Vector3(1, 0.5f, 0), Quaternion.identity);
+        TestGame.Do("wait 0.1");
+    }
 
     [Fact]
     public void JumpRisesForwardAndLands()
@@ -123,14 +128,13 @@ public class PlayerActionTests
     [Fact]
     public void KillsPayByKindAndFoodInMouthBlocksAttack()
     {
-        TestGame.Load();
+        AtWolf();
         var attack = TestGame.Get<AttackAbility>("Player");
         foreach (var bot in new[] { "Rabbit", "Wolf", "Bear", "Bear" })
             attack.Hit(Hp(bot + "(Clone)"), 1000);
         Assert.Equal(175, Money);
         TestGame.Do("press GrabButton", "wait 3.1");
         Hp("Wolf(Clone)").Resurrect();
-        TestGame.Find("Wolf(Clone)").transform.position = new Vector3(1, 0.5f, 0);
         Assert.EndsWith("AttackButton is not shown", TestGame.Do("wait 0.1", "press AttackButton"));
         Assert.EndsWith("pressed AttackButton", TestGame.Do("press GrabButton", "press AttackButton"));
     }
