@@ -12,12 +12,10 @@ namespace UnityEngine
         float Get(string name) { return Parameters.TryGetValue(name, out float v) ? v : 0f; }
 
         public void SetTrigger(string name) { Parameters[name] = 1f; }
-        public void ResetTrigger(string name) { Parameters[name] = 0f; }
         public bool GetBool(string name) { return Get(name) != 0f; }
         public void SetBool(string name, bool value) { Parameters[name] = value ? 1f : 0f; }
         public float GetFloat(string name) { return Get(name); }
         public void SetFloat(string name, float value) { Parameters[name] = value; }
-        public int GetInteger(string name) { return (int)Get(name); }
         public void SetInteger(string name, int value) { Parameters[name] = value; }
     }
 }

@@ -50,6 +50,5 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(IEnumerator routine) { Coroutine.StopAll(this, routine); }
-        public void StopAllCoroutines() { Coroutine.StopAll(this); }
     }
 }

@@ -6,7 +6,6 @@ namespace UnityEngine
     public class Debug
     {
         public static void Log(object message) { Write(message); }
-        public static void LogWarning(object message) { Write(message); }
         public static void LogError(object message) { Write(message); }
 
         public static void LogException(Exception exception)

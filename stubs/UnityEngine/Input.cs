@@ -13,7 +13,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; private set; }
         public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out var v) ? v : 0f; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
-        public static bool GetMouseButton(int button) { return button == 0 && down; }
 
         internal static void BeginFrame()
         {
