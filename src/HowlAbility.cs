@@ -13,6 +13,7 @@ public class HowlAbility : ActiveAbility
         endurance = GetAbility<Endurance>();
         move = GetAbility<MoveAbility>();
 
+        // The ability activates itself, so howling is available from the start.
         AddActivator(this);
     }
 
