@@ -71,7 +71,12 @@ public class AttackAbility : ActiveAbility
 
     public void Hit(Health health, float value)
     {
-        if ( health.ApplyDamage(value, true, true) && playerAbility )
+        var killed = health.ApplyDamage(value, true, true);
+        // A dead animal is no longer an enemy in reach.
+        if ( killed )
+            RemoveActivator(health.animal.gameObject);
+
+        if ( killed && playerAbility )
         {
             // The same rewards as HuntAbility's kills.
             if ( health.GetAbility<AgressiveAbility>() == null )

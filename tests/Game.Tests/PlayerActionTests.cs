@@ -122,6 +122,7 @@ public class PlayerActionTests
         Hp("Wolf(Clone)").Value = 5;
         TestGame.Do("press AttackButton");
         Assert.Equal(50, Money);
+        Assert.DoesNotContain("AttackButton", TestGame.Do("show"));
         TestGame.NoExceptions();
     }
 
@@ -134,7 +135,7 @@ public class PlayerActionTests
             attack.Hit(Hp(bot + "(Clone)"), 1000);
         Assert.Equal(175, Money);
         TestGame.Do("press GrabButton", "wait 3.1");
-        Hp("Wolf(Clone)").Resurrect();
+        Object.Instantiate(GamePrefabs.Instance.bots[1], new Vector3(-1, 0.5f, 0), Quaternion.identity);
         Assert.EndsWith("AttackButton is not shown", TestGame.Do("wait 0.1", "press AttackButton"));
         Assert.EndsWith("pressed AttackButton", TestGame.Do("press GrabButton", "press AttackButton"));
     }
