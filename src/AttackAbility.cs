@@ -46,6 +46,16 @@ public class AttackAbility : ActiveAbility
         RemoveActivator(item);
     }
 
+    // Whatever killed it, a dead animal is no longer an enemy in reach.
+    protected override void Update()
+    {
+        base.Update();
+
+        foreach ( var item in activators.ToArray() )
+            if ( EnemyHealth(item as GameObject) == null )
+                RemoveActivator(item);
+    }
+
     public override void Act()
     {
         base.Act();
@@ -72,10 +82,6 @@ public class AttackAbility : ActiveAbility
     public void Hit(Health health, float value)
     {
         var killed = health.ApplyDamage(value, true, true);
-        // A dead animal is no longer an enemy in reach.
-        if ( killed )
-            RemoveActivator(health.animal.gameObject);
-
         if ( killed && playerAbility )
         {
             // The same rewards as HuntAbility's kills.

@@ -42,6 +42,8 @@ public class EatAbility : ActiveAbility
     public void Ate(float size, bool isAnimal)
     {
         Mission.Progress(TaskType.Eat);
+        // Infinite food starts over, so it stays the meal.
+        if ( food.infinite ) return;
 
         RemoveActivator(foodItem);
         NextFood();

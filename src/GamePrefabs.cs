@@ -122,6 +122,8 @@ public class GamePrefabs : MonoBehaviour
                 // Stays on the same index next frame, because the list shifted down.
                 checkIndex--;
             }
+
+            checkIndex++;
         }
     }
 

@@ -197,8 +197,9 @@ public class GetAllysAbility : ActiveAbility
         // registered as the activator.
         RemoveActivator(item);
 
+        // An animal destroyed in reach compares equal to null, yet its AllyAbility is still held.
         var animal = item.GetComponent<Animal>();
-        if ( animal != null )
+        if ( !ReferenceEquals(animal, null) )
         {
             var ally = animal.GetAbility<AllyAbility>();
             RemoveActivator(ally);

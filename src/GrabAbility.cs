@@ -236,6 +236,9 @@ public class GrabAbility : ActiveAbility
     /// </summary>
     IEnumerator MakeBag()
     {
+        // The food can be cleared by UncheckItem during the 3 s wait, so the one being turned into
+        // a bag is kept from the start.
+        var sourceFood = food;
         UIController.Instance.FadeTo(Color.black, 1f);
 
         UIController.Instance.ShowProgressBar(grabSprite, 0, 1, 2.5f, true);
@@ -250,9 +253,9 @@ public class GrabAbility : ActiveAbility
             Quaternion.identity);
 
         var foodBagFood = foodBag.GetComponent<Food>();
-        if ( food != null )
+        if ( sourceFood != null )
         {
-            foodBagFood.size = food.size;
+            foodBagFood.size = sourceFood.size;
         }
 
         foodBagFood.isBag = true;
@@ -275,8 +278,6 @@ public class GrabAbility : ActiveAbility
         if ( playerAbility )
             buttonImage.sprite = releaseSprite;
 
-        // This is not null-checked, unlike the size copy above. The food can be cleared by
-        // UncheckItem during the 3 s wait.
-        food.transform.position = new Vector3(999, 999, 999);
+        sourceFood.transform.position = new Vector3(999, 999, 999);
     }
 }

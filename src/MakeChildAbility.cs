@@ -32,6 +32,7 @@ public class MakeChildAbility : ActiveAbility
     AllyAbility rememberedFemale;
 
     float growingTime;
+    Coroutine makeChildCoroutine;
 
     [SerializeField]
     int TimesFeedNeedForGrow = 5;
@@ -132,7 +133,7 @@ public class MakeChildAbility : ActiveAbility
         }
         female.animal.transform.position = home.position;
         AddActivator(this);
-        StartCoroutine(MakeChildCoroutine(female));
+        makeChildCoroutine = StartCoroutine(MakeChildCoroutine(female));
     }
 
     public override bool CheckItem(GameObject item)
@@ -408,6 +409,7 @@ public class MakeChildAbility : ActiveAbility
 
     public void AllDie()
     {
+        if ( makeChildCoroutine != null ) StopCoroutine(makeChildCoroutine);
         // The mother is taken from the first child, since all children in the list come from one
         // birth.
         if (childs.Count > 0 && childs[0] != null && childs[0].parentFemale != null)

@@ -13,8 +13,6 @@ public class PlayerTriggerCollider : MonoBehaviour
     void OnTriggerEnter(Collider other)
     {
         var item = other.gameObject;
-        // Destroyed objects never leave, so they are dropped here.
-        collidedObjects.RemoveAll(o => o == null);
         if ( collidedObjects.Contains(item) ) return;
 
         collidedObjects.Add(item);
@@ -24,7 +22,19 @@ public class PlayerTriggerCollider : MonoBehaviour
 
     void OnTriggerExit(Collider other)
     {
-        var item = other.gameObject;
+        Uncheck(other.gameObject);
+    }
+
+    // An object destroyed inside gets no OnTriggerExit, so it is taken back here as if it had left.
+    void Update()
+    {
+        foreach ( var item in collidedObjects.ToArray() )
+            if ( item == null )
+                Uncheck(item);
+    }
+
+    void Uncheck(GameObject item)
+    {
         collidedObjects.Remove(item);
         foreach ( var checker in itemCheckers.ToArray() )
             checker.UncheckItem(item);

@@ -89,7 +89,12 @@ public class AllyTests
         Assert.Equal(1, PlayerPrefs.GetInt("childsCount"));
 
         TestGame.Do("wait 17");
-        Assert.Contains("text InfoText: 你所有的孩子都饿死了!", TestGame.Do("show"));
+        string shown = TestGame.Do("show");
+        Assert.Contains("text InfoText: 你所有的孩子都饿死了!", shown);
+        Assert.DoesNotContain("AllyButton", shown);
+        int money = GameManager.Instance.scores;
+        TestGame.Do("wait 4");
+        Assert.Equal(money, GameManager.Instance.scores);
         Assert.True(mate == null);
         Assert.Equal(0, Count("Child(Clone)"));
         Assert.Equal(0, PlayerPrefs.GetInt("childsCount"));

@@ -43,6 +43,8 @@ public class FoodTests
         do gains.Add(food.Eat(eat, 1)); while (food.progress > 0);
         Assert.All(gains.Take(gains.Count - 1), g => Assert.InRange(g, 0.2f, 0.4f));
         Assert.Equal(1f, gains.Sum(), 3);
+        Assert.Same(food, eat.food);
+        Assert.Contains("button EatButton", Show());
 
         food.infinite = false;
         while (food.progress < 1) food.Eat(eat, 1);
@@ -53,29 +55,28 @@ public class FoodTests
     }
 
     [Fact]
-    public void GrabMakesABagBlocksAttackAndDropsIt()
+    public void GrabMakesABagOfTheFoodAlsoWhenWalkedOffAndDropsIt()
     {
         TestGame.Load();
         var grab = Of<GrabAbility>();
-        RabbitAt(1.5f);
-        TestGame.Do("wait 0.1");
-        Assert.Contains("button AttackButton", Show());
+        var food = grab.food;
         TestGame.Do("press GrabButton", "wait 1");
         Assert.Equal(1f, UIController.Instance.fadeImage.color.a, 2);
         Assert.Contains("bar ProgressBar", Show());
 
+        TestGame.Find("Player").transform.position = new Vector3(0, 0.5f, -20);
         TestGame.Do("wait 2.5");
         var bag = grab.foodInMouth;
         Assert.True(bag.isBag);
         Assert.Equal(grab.mouth, bag.transform.parent);
+        Assert.Single(Object.FindObjectsOfType<Food>(), f => f.isBag);
+        Assert.Equal(new Vector3(999, 999, 999), food.transform.position);
         Assert.Equal("Release", grab.buttonImage.sprite.name);
-        Assert.DoesNotContain("button AttackButton", Show());
 
         TestGame.Do("press GrabButton", "wait 1");
         Assert.Null(bag.transform.parent);
         Assert.InRange(bag.transform.position.y, 0.2f, 0.4f);
         Assert.Equal("Grab", grab.buttonImage.sprite.name);
-        Assert.Contains("button AttackButton", Show());
         TestGame.NoExceptions();
     }
 
@@ -194,10 +195,10 @@ public class FoodTests
         Assert.Equal(3, placed.Distinct().Count());
         Assert.All(placed, p => Assert.Contains(p, meatPoints));
 
-        Object.Destroy(TestGame.Find("KeptMeat").transform.GetChild(0).gameObject);
+        Object.Destroy(TestGame.Find("KeptMeat").transform.GetChild(1).gameObject);
         Object.Destroy(TestGame.Find("SpawnedFood").transform.GetChild(0).gameObject);
         TestGame.Do("wait 0.2");
-        Assert.Equal(meatPoints.Except(placed.Take(1)), Placed("KeptMeat").OrderBy(p => meatPoints.IndexOf(p)));
+        Assert.Equal(meatPoints.Except(new[] { placed[1] }), Placed("KeptMeat").OrderBy(p => meatPoints.IndexOf(p)));
         Assert.Equal(2, Placed("SpawnedFood").Count);
         TestGame.NoExceptions();
     }

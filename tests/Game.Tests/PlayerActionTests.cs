@@ -89,6 +89,7 @@ public class PlayerActionTests
         TestGame.Do("wait 0.5");
         Assert.Equal(0f, Hp("Rabbit(Clone)").Value);
         Assert.Equal(25, Money);
+        Assert.DoesNotContain("AttackButton", TestGame.Do("show"));
         TestGame.Do("wait 3.5");
         Assert.NotNull(TestGame.Get<GrabAbility>("Player").foodInMouth);
         Assert.DoesNotContain("HuntButton", TestGame.Do("wait 1", "show"));
@@ -162,6 +163,7 @@ public class PlayerActionTests
         Assert.Equal(10f, Hp("Wolf(Clone)").Value);
         TestGame.Do("wait 5.1");
         Assert.Equal(50, Money);
+        Assert.DoesNotContain("AttackButton", TestGame.Do("show"));
     }
 
     [Fact]
