@@ -17,6 +17,10 @@ public static class Program
     public static void Main()
     {
         Host.Reset();
+        // The start's settings: CHEATS=1 turns the cheats build switch on; DEVICE_MEMORY=MB sets the device's memory.
+        JQNJHCP1532XNcxB5123o3691.cheats = Environment.GetEnvironmentVariable("CHEATS") == "1";
+        var memory = Environment.GetEnvironmentVariable("DEVICE_MEMORY");
+        if (memory != null) Host.SetMemory(int.Parse(memory, CultureInfo.InvariantCulture));
         Scenes.Register();
         Host.LoadScene("Game");
         Host.Step();
@@ -282,7 +286,7 @@ public static class Commands
     {
         var t = c as Transform;
         if (t != null)
-            return "position " + Fmt(t.position) + "\neulerAngles " + Fmt(t.eulerAngles) + "\nlocalScale " + Fmt(t.localScale);
+            return "position " + Fmt(t.position) + "\neulerAngles " + Fmt(t.eulerAngles) + "\nlocalScale " + Fmt(t.localScale) + "\nactive " + t.gameObject.activeInHierarchy;
         // Base members first; a member redeclared lower down shows once.
         var lines = new List<string>();
         var seen = new HashSet<string>();

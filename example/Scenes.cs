@@ -48,14 +48,17 @@ public static class Scenes
         bag.isBag = true;
         bag.gameObject.AddComponent<Rigidbody>();
         bag.gameObject.AddComponent<PositionControl>();
+        // Predators are Neutral animals with AgressiveAbility: hunted and eaten like the rabbit.
         var rabbit = Beast<Bot>("Rabbit", prefabs, Animal.Side.Neutral, 1, typeof(PathFindAbility));
-        var wolf = Beast<Bot>("Wolf", prefabs, Animal.Side.Predator, 1.5f, typeof(AgressiveAbility));
-        var bear = Beast<Bot>("Bear", prefabs, Animal.Side.Predator, 3, typeof(AgressiveAbility), typeof(BossAbility));
+        var wolf = Beast<Bot>("Wolf", prefabs, Animal.Side.Neutral, 1.5f, typeof(AgressiveAbility));
+        var bear = Beast<Bot>("Bear", prefabs, Animal.Side.Neutral, 3, typeof(AgressiveAbility), typeof(BossAbility));
         bear.GetComponent<Health>().maxValue = 200;
         var ally = Beast<Animal>("Ally", prefabs, Animal.Side.Player, 1.5f, typeof(AllyAbility), typeof(PathFindAbility), typeof(Satiety), typeof(FemaleAbility));
         ally.GetComponent<Satiety>().drainSpeed = 0.1f;
         var child = Beast<Animal>("Child", prefabs, Animal.Side.Player, 0.7f, typeof(ChildAbility), typeof(AllyAbility), typeof(PathFindAbility), typeof(Satiety));
         child.GetComponent<PathFindAbility>().stopDistance = 1;
+        // Young are smaller; GrowUp gives them the adult scale.
+        child.transform.localScale = V(0.5f, 0.5f, 0.5f);
         // Young are fed while they grow: GrabAbility looks for them among "ally"-tagged animals.
         child.tag = "ally";
         // Unfed young starve (in 16.7 s) before their growing time (20 s) runs out; a feed saves them.
@@ -84,8 +87,9 @@ public static class Scenes
         missions.missionName = Label("MissionName", gamePanel);
         missions.pauseMissionName = Label("PauseMissionName", gm.panels[1].gameObjects[0].transform);
         Mission(missions, "Mission0", 50, Job(TaskType.Eat, "Eat 1 times"), Job(TaskType.KillPeacefulAnimal, "Kill 1 peaceful animals"));
-        Mission(missions, "Mission1", 100, Job(TaskType.FindFemale, "Find a female"), Job(TaskType.KillPredator, "Kill 1 predators"));
-        Mission(missions, "Mission2", 150, Job(TaskType.MakeAChild, "Make a child"), Job(TaskType.GrowAChild, "Grow a child")).launchNext = true;
+        Mission(missions, "Mission1", 100, Job(TaskType.FindFemale, "Find a female"), Job(TaskType.KillPredator, "Kill 1 predators"), Job(TaskType.KillBoss, "Kill 1 bosses"));
+        Mission(missions, "Mission2", 150, Job(TaskType.MoveFemaleToHome, "Bring a female home"), Job(TaskType.MakeAChild, "Make a child"),
+            Job(TaskType.GetChildToAGroup, "Get a child to the group"), Job(TaskType.GrowAChild, "Grow a child")).launchNext = true;
 
         // The Player: its abilities, reach, camera rig and the ability buttons of the game panel.
         var player = Beast<Player>("Player", null, Animal.Side.Player, 2, typeof(Satiety), typeof(Endurance));
@@ -107,6 +111,7 @@ public static class Scenes
         var move = p.GetComponent<MoveAbility>();
         move.moveSpeed = 3;
         move.layerMask = 1 << ground.layer;
+        move.rotateToGround = true;
         move.moveSound = new AudioClip { name = "Steps" };
         var camX = Obj("CamRigX", p.transform).transform;
         var camY = Obj("CamRigY", camX, V(0, 1, 0)).transform;
@@ -132,7 +137,6 @@ public static class Scenes
         attack.enemyHealthBar = enemyBar;
         attack.triggerCollider = triggerCollider;
         var eat = Active<EatAbility>(p, buttons, "EatButton", 0.5f);
-        eat.bite = 5;
         var grab = Active<GrabAbility>(p, buttons, "GrabButton", 1);
         grab.triggerCollider = triggerCollider;
         grab.mouth = mouth;
@@ -218,6 +222,8 @@ public static class Scenes
         bots.minBotSpawnDistance = 5;
         bots.maxBotSpawnDistance = 40;
         bots.maxActiveBots = 3;
+        // Fewer tries a frame than waypoints, so the spawn loop yields also when none is in range.
+        bots.respawnSpeed = 5;
         bots.allysCount = 1;
         bots.wayPointsContainer = Obj("WayPoints").transform;
         var ring = new[] { V(0, 0, 8), V(8, 0, 0), V(0, 0, -10), V(-8, 0, 0), V(12, 0, 12), V(-12, 0, 12), V(14, 0, -14), V(-20, 0, -5) };
@@ -239,7 +245,10 @@ public static class Scenes
         doorway.isTrigger = true;
         doorway.size = V(0.2f, 2, 1.5f);
         var flower = Obj("Flower", null, V(3, 0, -3));
-        flower.AddComponent<Flower>().mapMark = mark;
+        // The flower paints its mark's material blue, so its mark has a material of its own.
+        var flowerMark = Obj("FlowerMark", prefabs);
+        flowerMark.AddComponent<MeshRenderer>().sharedMaterial = Mat("FlowerMarkMaterial", Color.white);
+        flower.AddComponent<Flower>().mapMark = flowerMark;
         var look = flower.AddComponent<CustomizeFlowerAbility>();
         look.parentTransform = flower.transform;
         look.materials = new[]
@@ -248,6 +257,14 @@ public static class Scenes
             new MaterialProbability { range = 0.5f, material = Mat("Yellow", new Color(1, 1, 0)), satiety = 20, health = 10 }
         };
         FoodItem("Petals", flower.transform, 0.3f, 5, 10);
+        // Berries that start over when eaten up, apart from the spawned food.
+        var berries = FoodItem("Berries", null, 0.5f, 5, 20);
+        berries.infinite = true;
+        berries.transform.position = V(-7, 0.5f, 2);
+        // A low solid hill aside (0.4 high), for the Player's tilt to the ground.
+        var hill = Obj("Hill", null, V(25, -3.6f, 0));
+        hill.layer = ground.layer;
+        hill.AddComponent<SphereCollider>().radius = 4;
 
         // A prop played by the legacy Animation: its "Wave" action clicks the flurry events.
         var flurry = Add<GameSceneFlurryEvents>("FlurryEvents");
@@ -325,7 +342,6 @@ public static class Scenes
         shopItem.priceText = Label("Price", shopItem.transform);
         shopItem.price = 100;
         shop.AddComponent<ShopController>().items = new[] { shopItem };
-        uiController.mainButtons = game;
         if (menu)
         {
             gm.panels = new[] { State(GameManager.GameState.Game, game, true), State(GameManager.GameState.Shop, shop, false) };

@@ -10,8 +10,7 @@ public class Animal : MonoBehaviour
     public enum Side
     {
         Neutral,
-        Player,
-        Predator
+        Player
     }
 
     public Side side;

@@ -69,13 +69,16 @@ public class AllyTests
         Assert.Equal(Animal.Side.Neutral, mate.animal.side);
         Assert.Equal(0, PlayerPrefs.GetInt("alliesCount"));
         Assert.Equal(2, Count("Child(Clone)"));
-        Assert.Equal(50, GameManager.Instance.scores);
-        Assert.Contains("bar ChildTimerBar", TestGame.Do("show"));
+        Assert.Equal(100, GameManager.Instance.scores);
+        string shown = TestGame.Do("show");
+        Assert.Contains("bar ChildTimerBar", shown);
+        Assert.Contains("text MissionName: Get a child to the group", shown);
 
         TestGame.Do("press GrabButton", "wait 15.5");
         Assert.Equal(1, Count("Child(Clone)"));
         Assert.False(TestGame.Get<ChildAbility>("Child(Clone)").active);
         Assert.Equal(150, GameManager.Instance.scores);
+        Assert.Equal(Vector3.one, TestGame.Find("Child(Clone)").transform.localScale);
         Assert.Equal(1, PlayerPrefs.GetInt("grownChildsCount"));
         Assert.DoesNotContain("ChildTimerBar", TestGame.Do("show"));
         TestGame.NoExceptions();
@@ -85,7 +88,7 @@ public class AllyTests
     public void UnfedYoungStarveWithTheirMotherAfterAChildJoined()
     {
         var mate = MakeYoung(false);
-        TestGame.Do("press AllyButton");
+        Assert.Contains("text MissionName: Grow a child", TestGame.Do("press AllyButton", "show"));
         Assert.Equal(1, PlayerPrefs.GetInt("childsCount"));
 
         TestGame.Do("wait 17");
@@ -123,6 +126,16 @@ public class AllyTests
         Assert.Equal(3, manager.spawnedTransforms.Count);
         Assert.DoesNotContain(far, manager.bots);
         Assert.All(manager.bots, b => Assert.Contains(b.spawnPoint, manager.spawnedTransforms));
+
+        // 80 out no waypoint is in range; the spawning goes on yielding, and on the way back the
+        // bots come again.
+        var player = TestGame.Find("Player").transform;
+        player.position = new Vector3(0, 0.5f, 80);
+        TestGame.Do("wait 1");
+        Assert.Empty(manager.bots);
+        player.position = new Vector3(0, 0.5f, 0);
+        TestGame.Do("wait 1");
+        Assert.Equal(3, manager.bots.Count);
         TestGame.NoExceptions();
     }
 
@@ -164,7 +177,9 @@ public class AllyTests
         var home = TestGame.Find("Home").transform.position;
         WalkTo(home, 1);
         var mate = TestGame.Get<GetAllysAbility>("Player").allies.Single();
-        Assert.Contains("button ChildButton", TestGame.Do("show"));
+        string shown = TestGame.Do("show");
+        Assert.Contains("button ChildButton", shown);
+        Assert.Contains("text MissionName: Make a child", shown);
 
         TestGame.Do("press ChildButton");
         Assert.True(Vector3.Distance(mate.transform.position.XZ(), home.XZ()) < 0.5f);

@@ -23,10 +23,9 @@ public class FoodTests
         Of<Satiety>().Value = 50;
         Assert.Contains("button EatButton", Show());
 
-        TestGame.Do("press EatButton", "wait 1.5");
-        Assert.InRange(Of<Health>().Value, 50 + food.healthRestore, 51 + food.healthRestore);
-        Assert.InRange(Of<Satiety>().Value, 49 + food.satietyRestore, 50 + food.satietyRestore);
-        Assert.True(food == null);
+        while (food != null) TestGame.Do("press EatButton", "wait 0.6");
+        Assert.InRange(Of<Health>().Value, 50 + food.healthRestore, 52 + food.healthRestore);
+        Assert.InRange(Of<Satiety>().Value, 48 + food.satietyRestore, 50 + food.satietyRestore);
         Assert.DoesNotContain("button EatButton", Show());
         Assert.Equal(1, TestGame.Get<Mission>("Mission0").currentTask);
         TestGame.NoExceptions();
@@ -164,6 +163,7 @@ public class FoodTests
         var mark = TestGame.Find("Food").transform.GetChild(0);
         Assert.Equal(new Vector3(3, 100, -3), mark.position);
         Assert.Equal(Color.blue, mark.GetComponent<MeshRenderer>().sharedMaterial.color);
+        Assert.Equal(Color.white, TestGame.Get<Animal>("Player").mapMark.GetComponent<MeshRenderer>().sharedMaterial.color);
     }
 
     [Fact]

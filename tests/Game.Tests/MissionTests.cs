@@ -22,7 +22,8 @@ public class MissionTests
     public void EatingAndHuntingCompleteTasksPayAndThenATaskIsGenerated()
     {
         StartMissions();
-        TestGame.Do("press EatButton", "wait 0.5");
+        var eat = TestGame.Get<EatAbility>("Player");
+        while (eat.food != null) TestGame.Do("press EatButton", "wait 0.6");
         string shown = TestGame.Do("show");
         Assert.Contains("money 50,", shown);
         Assert.Contains("text MissionName: Kill 1 peaceful animals", shown);
@@ -121,7 +122,6 @@ public class MissionTests
     {
         StartMissions();
         TestGame.Do("call Player AgeAbility SetAge 1", "wait 0.2", "call GameManager GameManager Win", "call GameManager GameManager ButtonPause false");
-        TestGame.Get<Mission>("Mission1").tasks[1].type = TaskType.KillBoss;
         var bots = GamePrefabs.Instance.bots;
         var rabbit = Object.Instantiate(bots[0], new Vector3(30, 0.5f, 30), Quaternion.identity);
         var bear = Object.Instantiate(bots[2], new Vector3(-30, 0.5f, 30), Quaternion.identity);
@@ -130,11 +130,11 @@ public class MissionTests
         attack.Hit(rabbit.GetAbility<Health>(), 1000);
         Assert.Equal(1, MissionManager.Instance.currentMission.currentTask);
         attack.Hit(bear.GetAbility<Health>(), 1000);
-        Assert.Equal(2, TestGame.Get<Mission>("Mission1").currentTask);
-        Assert.Equal(225, GameManager.Instance.scores);
+        Assert.Equal(3, TestGame.Get<Mission>("Mission1").currentTask);
+        Assert.Equal(275, GameManager.Instance.scores);
 
         TestGame.Do("call Player AgeAbility SetAge 2", "wait 0.2");
-        TestGame.Do("call GameManager GameManager Win", "call GameManager GameManager Win", "wait 0.2");
+        TestGame.Do("call GameManager GameManager Win", "call GameManager GameManager Win", "call GameManager GameManager Win", "call GameManager GameManager Win", "wait 0.2");
         Assert.Same(TestGame.Get<Mission>("Mission0"), MissionManager.Instance.currentMission);
         Assert.Equal(0, PlayerPrefs.GetInt("currentLevel"));
         Assert.Equal(0, PlayerPrefs.GetInt("Mission_Mission2_progress"));

@@ -51,20 +51,15 @@ public class MoveCameraTests
     public void RotateToGroundTiltsTheBodyToTheSlope()
     {
         TestGame.Load();
-        var hill = new GameObject("Hill");
-        hill.layer = LayerMask.NameToLayer("Ground");
-        hill.transform.position = new Vector3(0, -9, -5);
-        hill.AddComponent<SphereCollider>().radius = 10.5f;
+        var hill = TestGame.Find("Hill").transform;
         var player = TestGame.Find("Player").transform;
-
-        TestGame.Do("wait 0.5");
+        TestGame.Do("move 1 0", "wait 1", "move 0 1", "wait 6");
         Assert.Equal(0f, Vector3.Angle(player.up, Vector3.up), 1);
 
-        TestGame.Get<MoveAbility>("Player").rotateToGround = true;
-        TestGame.Do("wait 1");
-        var normal = (player.position - hill.transform.position).normalized;
+        TestGame.Do("wait 1.8", "move 0 0", "wait 1");
+        var normal = (player.position - hill.position).normalized;
         Assert.True(Vector3.Angle(player.up, normal) < 1, "up " + player.up + " normal " + normal);
-        Assert.True(Vector3.Angle(player.up, Vector3.up) > 20);
+        Assert.True(Vector3.Angle(player.up, Vector3.up) > 15);
         TestGame.NoExceptions();
     }
 

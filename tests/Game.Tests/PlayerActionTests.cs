@@ -97,7 +97,7 @@ public class PlayerActionTests
     }
 
     [Fact]
-    public void HuntNeedsEnduranceAndCountsForTheMission()
+    public void HuntNeedsEnduranceAndAWolfPaysMore()
     {
         TestGame.Load();
         Stamina.recoverySpeed = 0;
@@ -105,10 +105,11 @@ public class PlayerActionTests
         TestGame.Do(ToRabbit);
         Assert.Equal("HuntButton is not shown", TestGame.Do("press HuntButton"));
         Stamina.Value = 100;
-        TestGame.Get<MissionManager>("MissionManager").missionMode = true;
-        TestGame.Do("call Mission0 Mission CompleteCurrentTask", "wait 1", "press HuntButton", "wait 0.5");
-        Assert.Equal(125, Money);
-        Assert.Equal(2, TestGame.Get<Mission>("Mission0").currentTask);
+        var player = TestGame.Find("Player").transform;
+        Object.Instantiate(GamePrefabs.Instance.bots[1], player.position + player.right * 1.2f, Quaternion.identity);
+        TestGame.Do("wait 1.1", "press HuntButton", "wait 1");
+        Assert.Equal(0f, Hp("Wolf(Clone)").Value);
+        Assert.Equal(50, Money);
     }
 
     [Fact]
