@@ -1,16 +1,15 @@
-using UnityEngine;
-
 /// <summary>
-/// Picks one of totalObjects looks; selected stays -1 until one is picked.
+/// One of totalObjects looks; selected stays -1 until one is picked.
 /// </summary>
 public class CustomizeAbillity : Ability
 {
     public int selected = -1;
     public int totalObjects;
 
+    /// <summary>
+    /// Picks the look; a subclass overrides it.
+    /// </summary>
     protected virtual void Set()
     {
-        if ( totalObjects > 0 )
-            selected = Random.Range(0, totalObjects);
     }
 }

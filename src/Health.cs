@@ -6,8 +6,6 @@ using GameCore;
 /// </summary>
 public class Health : StatAbility
 {
-    string aliveTag;
-
     public override float Value
     {
         get { return base.Value; }
@@ -26,7 +24,6 @@ public class Health : StatAbility
             if ( ability != this )
                 ability.AddDeactivator(this);
 
-        aliveTag = animal.tag;
         if ( animal is Player )
             GameManager.Instance.Lose();
         else
@@ -51,11 +48,5 @@ public class Health : StatAbility
 
         foreach ( var ability in animal.abilities )
             ability.RemoveDeactivator(this);
-
-        if ( aliveTag != null )
-        {
-            animal.tag = aliveTag;
-            aliveTag = null;
-        }
     }
 }

@@ -6,8 +6,6 @@ using System.Text.Json;
 
 public static class MyJSONClass
 {
-    static readonly List<Action<bool>> listeners = new List<Action<bool>>();
-
     /// <summary>
     /// Read from the file on each call; null without the setting, the file or the entry.
     /// </summary>
@@ -27,12 +25,11 @@ public static class MyJSONClass
 
     public static void AddOnLoadListener(Action<bool> listener)
     {
-        listeners.Add(listener);
         listener(CloudBalanceId != null);
     }
 
+    // A listener is called once as it is added and not kept, so there is nothing to remove.
     public static void RemoveOnLoadListener(Action<bool> listener)
     {
-        listeners.Remove(listener);
     }
 }

@@ -34,7 +34,6 @@ namespace EngineHost
             Time.frameCount++;
             Input.BeginFrame();
             float scaled = deltaTime * Time.timeScale;
-            Time.unscaledDeltaTime = deltaTime;
             Time.real += deltaTime;
             Time.now += scaled;
             Time.deltaTime = scaled;

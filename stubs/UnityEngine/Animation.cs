@@ -48,7 +48,6 @@ namespace UnityEngine
         public AnimationClip clip
         {
             get { Evaluate(); return current != null ? current.clip : defaultClip; }
-            set { defaultClip = value; }
         }
 
         public void AddClip(AnimationClip clip, string newName)

@@ -8,9 +8,6 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public RenderTexture targetTexture;
 
-        // How many times Render() was called (nothing is drawn).
-        public int renderCount { get; private set; }
-
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
 
@@ -25,6 +22,7 @@ namespace UnityEngine
             }
         }
 
-        public void Render() { renderCount++; }
+        // Nothing is drawn here: rendering is the engine's.
+        public void Render() { }
     }
 }

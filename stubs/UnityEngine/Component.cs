@@ -12,13 +12,11 @@ namespace UnityEngine
         public string tag { get { return go.tag; } set { go.tag = value; } }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(System.Type type) { return go.GetComponent(type); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>(bool includeInactive = false) { return go.GetComponentInParent<T>(includeInactive); }
         public bool CompareTag(string tag) { return go.CompareTag(tag); }
-        public void SendMessage(string methodName, object value = null) { go.SendMessage(methodName, value); }
         public void BroadcastMessage(string methodName, object value = null) { go.BroadcastMessage(methodName, value); }
     }
 
@@ -48,7 +46,5 @@ namespace UnityEngine
         {
             if (routine != null) routine.Stop();
         }
-
-        public void StopCoroutine(IEnumerator routine) { Coroutine.StopAll(this, routine); }
     }
 }

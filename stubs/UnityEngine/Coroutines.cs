@@ -70,10 +70,10 @@ namespace UnityEngine
             all.Remove(this);
         }
 
-        internal static void StopAll(MonoBehaviour owner, IEnumerator routine = null)
+        internal static void StopAll(MonoBehaviour owner)
         {
             foreach (var co in all.ToArray())
-                if (co.owner == owner && (routine == null || co.routine == routine)) co.Stop();
+                if (co.owner == owner) co.Stop();
         }
 
         void Step()
@@ -88,7 +88,6 @@ namespace UnityEngine
             fixedStep = Time.fixedSteps + (Time.inFixed ? 0 : 1);
             if (wait is WaitForSeconds w) until = Time.now + w.seconds;
             else if (wait is CustomYieldInstruction c) c.MoveNext();
-            else if (wait is IEnumerator e) wait = Start(owner, e);
         }
 
         bool Ready()
@@ -99,7 +98,6 @@ namespace UnityEngine
                 case WaitForSeconds _: return Time.now >= until - 1e-6;
                 case WaitForFixedUpdate _: return false;
                 case CustomYieldInstruction c: return !c.MoveNext();
-                case Coroutine c: return c.done;
                 default: return true;
             }
         }

@@ -10,19 +10,12 @@ namespace UnityEngine
         internal readonly List<Component> comps = new List<Component>();
         internal bool self = true, dontDestroy;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
             transform = new Transform();
             Attach(transform);
             Engine.objects.Add(this);
-        }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var t in components) AddComponent(t);
         }
 
         public Transform transform { get; }
@@ -91,12 +84,6 @@ namespace UnityEngine
             foreach (var k in transform.children.ToArray())
                 foreach (var x in k.gameObject.Tree<T>(includeInactive || k.gameObject.self, includeInactive))
                     yield return x;
-        }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            if (!Engine.SendAll(this, methodName, value))
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
         public void BroadcastMessage(string methodName, object value = null)

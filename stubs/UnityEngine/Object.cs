@@ -37,11 +37,8 @@ namespace UnityEngine
         public static bool operator !=(Object x, Object y) { return !Same(x, y); }
         public static implicit operator bool(Object exists) { return !(exists is null) && !exists.destroyed; }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, false, null, default); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent, false, null, default); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Engine.Clone(original, parent, worldPositionStays, null, default); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Clone(original, null, false, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Engine.Clone(original, parent, false, position, rotation); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Clone(original, null, position, rotation); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Engine.Clone(original, parent, position, rotation); }
 
         public static void Destroy(Object obj, float t = 0f)
         {
@@ -287,7 +284,7 @@ namespace UnityEngine
             return g;
         }
 
-        internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion rotation)
+        internal static Object Clone(Object original, Transform parent, Vector3 position, Quaternion rotation)
         {
             var src = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
@@ -301,8 +298,8 @@ namespace UnityEngine
                 g.name = src.name + "(Clone)";
                 var t = g.transform;
                 if (parent) t.SetParent(parent, false);
-                if (position.HasValue) { t.position = position.Value; t.rotation = rotation; }
-                else if (worldStays) { t.position = src.transform.position; t.rotation = src.transform.rotation; }
+                t.position = position;
+                t.rotation = rotation;
             }
             finally { hold--; }
             if (hold == 0 && g.activeInHierarchy) SyncTree(g);

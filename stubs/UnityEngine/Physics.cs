@@ -32,15 +32,6 @@ namespace UnityEngine
             }
         }
 
-        public Bounds bounds
-        {
-            get
-            {
-                Box(out var min, out var max);
-                return new Bounds((min + max) * 0.5f, max - min);
-            }
-        }
-
         internal virtual void Box(out Vector3 min, out Vector3 max) { min = max = transform.position; }
 
         // Distance along the unit direction d at which a sphere of radius r starting at o touches this; -1 when it starts inside.
@@ -127,18 +118,12 @@ namespace UnityEngine
 
     public struct ContactPoint
     {
-        public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
     }
 
     public class Collision
     {
-        public Collider collider { get; internal set; }
-        public Rigidbody rigidbody { get; internal set; }
-        public GameObject gameObject { get { return rigidbody ? rigidbody.gameObject : collider.gameObject; } }
-        public Transform transform { get { return gameObject.transform; } }
         public ContactPoint[] contacts { get; internal set; }
-        public Vector3 relativeVelocity { get; internal set; }
     }
 
     public struct Ray
@@ -155,8 +140,6 @@ namespace UnityEngine
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
-        public Rigidbody rigidbody { get { return collider ? collider.attachedRigidbody : null; } }
-        public Transform transform { get { return rigidbody ? rigidbody.transform : collider ? collider.transform : null; } }
     }
 
     public struct LayerMask
@@ -298,7 +281,7 @@ namespace UnityEngine
             if (r && r.gameObject != c.gameObject) Engine.SendAll(r.gameObject, message, arg);
         }
 
-        // What c meets in other: the nearest point of the other's box and the normal from there towards c.
+        // What c meets in other: the normal from the nearest point of the other's box towards c.
         static Collision Hit(Collider c, Collider other)
         {
             c.Box(out var min, out var max);
@@ -308,13 +291,9 @@ namespace UnityEngine
             var normal = centre - point;
             if (normal.sqrMagnitude < 1e-10f) normal = centre - (omin + omax) * 0.5f;
             if (normal.sqrMagnitude < 1e-10f) normal = Vector3.up;
-            Rigidbody r = other.attachedRigidbody, mine = c.attachedRigidbody;
             return new Collision
             {
-                collider = other,
-                rigidbody = r,
-                contacts = new[] { new ContactPoint { point = point, normal = normal.normalized } },
-                relativeVelocity = (mine ? mine.velocity : Vector3.zero) - (r ? r.velocity : Vector3.zero)
+                contacts = new[] { new ContactPoint { normal = normal.normalized } }
             };
         }
     }

@@ -65,9 +65,7 @@ namespace UnityEngine
 
     public static class StaticBatchingUtility
     {
-        // Objects whose children were combined (nothing is drawn; read by checks).
-        public static readonly System.Collections.Generic.List<GameObject> combined = new System.Collections.Generic.List<GameObject>();
-
-        public static void Combine(GameObject staticBatchRoot) { combined.Add(staticBatchRoot); }
+        // Batching is the renderer's; nothing is drawn here.
+        public static void Combine(GameObject staticBatchRoot) { }
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
 
         public static float time { get { return (float)now; } }
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static float realtimeSinceStartup { get { return (float)real; } }
@@ -20,7 +19,7 @@ namespace UnityEngine
             now = real = 0;
             fixedSteps = frameCount = 0;
             inFixed = false;
-            deltaTime = unscaledDeltaTime = 0;
+            deltaTime = 0;
             fixedDeltaTime = 0.02f;
             timeScale = 1f;
         }

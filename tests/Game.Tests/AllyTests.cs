@@ -61,8 +61,15 @@ public class AllyTests
     }
 
     [Fact]
-    public void FedYoungGrowOneSurvivesAndIsPaidAndSaved()
+    public void OnlyAdultsAreOfferedYoungAndFedOnesGrowOneSurvivesPaidAndSaved()
     {
+        Start("alliesCount 1", "age 1");
+        WalkTo(TestGame.Find("Home").transform.position, 1);
+        Assert.DoesNotContain("ChildButton", TestGame.Do("show"));
+        Start("age 2");
+        WalkTo(TestGame.Find("Home").transform.position, 1);
+        Assert.DoesNotContain("ChildButton", TestGame.Do("show"));
+
         var mate = MakeYoung(true);
         Assert.False(mate.isAlly);
         Assert.True(mate.iFuckedWithYou);
@@ -136,19 +143,6 @@ public class AllyTests
         player.position = new Vector3(0, 0.5f, 0);
         TestGame.Do("wait 1");
         Assert.Equal(3, manager.bots.Count);
-        TestGame.NoExceptions();
-    }
-
-    [Fact]
-    public void TheHomeOffersYoungOnlyToAnAdultPlayerWithAnAdultAlly()
-    {
-        Start("alliesCount 1", "age 1");
-        WalkTo(TestGame.Find("Home").transform.position, 1);
-        Assert.DoesNotContain("ChildButton", TestGame.Do("show"));
-
-        Start("age 2");
-        WalkTo(TestGame.Find("Home").transform.position, 1);
-        Assert.DoesNotContain("ChildButton", TestGame.Do("show"));
         TestGame.NoExceptions();
     }
 

@@ -9,11 +9,10 @@ public class CloudAnimationTests
     [Fact]
     public void CloudBalanceSetsFoodMoneyAndRewards()
     {
-        string before = Environment.GetEnvironmentVariable("CLOUD_FOLDER");
-        string folder = Cloud("name,health,satiety,isSpecial\nApple,7,33,true\nPear,1,1,false",
-            "name,value\nREWARD,120\nAMAZON,777", "name,value\nHUNT,40\nEGG,5");
-        try
+        WithSetting(() =>
         {
+            Cloud("name,health,satiety,isSpecial\nApple,7,33,true\nPear,1,1,false",
+                "name,value\nREWARD,120\nAMAZON,777", "name,value\nHUNT,40\nEGG,5");
             TestGame.Load();
             var apple = TestGame.Get<Food>("Apple");
             Assert.Equal(new[] { 7f, 33f }, new[] { apple.healthRestore, apple.satietyRestore });
@@ -24,24 +23,19 @@ public class CloudAnimationTests
             Assert.Equal("HUNT 40, CHILD 50, EGG 5", Rewards());
 
             // AMAZON only the first time; the reward sheet goes on updating.
-            File.WriteAllText(Path.Combine(folder, "balance", "Rewards.csv"), "name,value\nCHILD,70");
+            File.WriteAllText(Path.Combine(Folder, "balance", "Rewards.csv"), "name,value\nCHILD,70");
             TestGame.Do("load Game");
             Assert.Equal(120, GameManager.Instance.standartReward);
             Assert.Equal(10000, GameManager.Instance.paidVersionStartMoney);
             Assert.Equal("HUNT 40, CHILD 70, EGG 5", Rewards());
             TestGame.NoExceptions();
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("CLOUD_FOLDER", before);
-        }
+        });
     }
 
     [Fact]
     public void NoSettingOrNoSheetLoadsNothing()
     {
-        string before = Environment.GetEnvironmentVariable("CLOUD_FOLDER");
-        try
+        WithSetting(() =>
         {
             Environment.SetEnvironmentVariable("CLOUD_FOLDER", null);
             TestGame.Load();
@@ -58,11 +52,7 @@ public class CloudAnimationTests
             Assert.Equal(100, GameManager.Instance.standartReward);
             Assert.Equal("HUNT 25, CHILD 50", Rewards());
             TestGame.NoExceptions();
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("CLOUD_FOLDER", before);
-        }
+        });
     }
 
     [Fact]
@@ -121,19 +111,33 @@ public class CloudAnimationTests
         return string.Join(", ", GameRewardsController.Instance.rewards.ConvertAll(r => r.name + " " + r.value));
     }
 
-    /// <summary>A cloud folder with the given sheets (null: none), named by the setting.</summary>
-    static string Cloud(string food, string shop, string rewards)
+    static readonly string Folder = Path.Combine(Path.GetTempPath(), "tmove-cloud");
+
+    /// <summary>Runs the check, then gives the setting back its value and removes the cloud folder.</summary>
+    static void WithSetting(Action check)
     {
-        string folder = Path.Combine(Path.GetTempPath(), "tmove-cloud");
-        if (Directory.Exists(folder))
-            Directory.Delete(folder, true);
-        Directory.CreateDirectory(Path.Combine(folder, "balance"));
-        File.WriteAllText(Path.Combine(folder, "config.json"), "{\"CloudBalanceId\": \"balance\"}");
+        string before = Environment.GetEnvironmentVariable("CLOUD_FOLDER");
+        try
+        {
+            check();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("CLOUD_FOLDER", before);
+            if (Directory.Exists(Folder))
+                Directory.Delete(Folder, true);
+        }
+    }
+
+    /// <summary>A cloud folder with the given sheets (null: none), named by the setting.</summary>
+    static void Cloud(string food, string shop, string rewards)
+    {
+        Directory.CreateDirectory(Path.Combine(Folder, "balance"));
+        File.WriteAllText(Path.Combine(Folder, "config.json"), "{\"CloudBalanceId\": \"balance\"}");
         string[] sheets = { "Food", food, "ShopParameters", shop, "Rewards", rewards };
         for (int i = 0; i < sheets.Length; i += 2)
             if (sheets[i + 1] != null)
-                File.WriteAllText(Path.Combine(folder, "balance", sheets[i] + ".csv"), sheets[i + 1]);
-        Environment.SetEnvironmentVariable("CLOUD_FOLDER", folder);
-        return folder;
+                File.WriteAllText(Path.Combine(Folder, "balance", sheets[i] + ".csv"), sheets[i + 1]);
+        Environment.SetEnvironmentVariable("CLOUD_FOLDER", Folder);
     }
 }

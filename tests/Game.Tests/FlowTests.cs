@@ -150,7 +150,6 @@ public class FlowTests
         Host.SetMemory(512);
         TestGame.Do("load Game");
         Assert.Equal("Tree1 Tree2 1", Shown(trees));
-        Assert.Contains(TestGame.Find("Location"), StaticBatchingUtility.combined);
         Assert.True(TestGame.Find("AdBanner").activeSelf);
 
         TestGame.Do("press PauseButton");

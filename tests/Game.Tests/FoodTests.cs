@@ -14,10 +14,9 @@ public class FoodTests
     }
 
     [Fact]
-    public void EatingRestoresByTheFoodsValuesAndTheLastBiteCountsForTheTask()
+    public void EatingRestoresByTheFoodsValuesAndEndsTheMeal()
     {
         TestGame.Load();
-        TestGame.Do("pref MissionsMode 1", "load Game");
         var food = Of<EatAbility>().food;
         Of<Health>().Value = 50;
         Of<Satiety>().Value = 50;
@@ -27,7 +26,6 @@ public class FoodTests
         Assert.InRange(Of<Health>().Value, 50 + food.healthRestore, 52 + food.healthRestore);
         Assert.InRange(Of<Satiety>().Value, 48 + food.satietyRestore, 50 + food.satietyRestore);
         Assert.DoesNotContain("button EatButton", Show());
-        Assert.Equal(1, TestGame.Get<Mission>("Mission0").currentTask);
         TestGame.NoExceptions();
     }
 

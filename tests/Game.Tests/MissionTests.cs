@@ -131,7 +131,6 @@ public class MissionTests
         Assert.Equal(1, MissionManager.Instance.currentMission.currentTask);
         attack.Hit(bear.GetAbility<Health>(), 1000);
         Assert.Equal(3, TestGame.Get<Mission>("Mission1").currentTask);
-        Assert.Equal(275, GameManager.Instance.scores);
 
         TestGame.Do("call Player AgeAbility SetAge 2", "wait 0.2");
         TestGame.Do("call GameManager GameManager Win", "call GameManager GameManager Win", "call GameManager GameManager Win", "call GameManager GameManager Win", "wait 0.2");

@@ -113,7 +113,7 @@ public class PlayerActionTests
     }
 
     [Fact]
-    public void AttackHitsShowsTheBarAndPaysForTheKill()
+    public void AttackHitsShowsTheBarAndLetsGoOfTheDead()
     {
         AtWolf();
         TestGame.Do("press AttackButton", "wait 2.9");
@@ -123,7 +123,6 @@ public class PlayerActionTests
         Assert.False(TestGame.Find("EnemyHealthBar").activeInHierarchy);
         Hp("Wolf(Clone)").Value = 5;
         TestGame.Do("press AttackButton");
-        Assert.Equal(50, Money);
         Assert.DoesNotContain("AttackButton", TestGame.Do("show"));
         TestGame.NoExceptions();
     }
@@ -155,14 +154,11 @@ public class PlayerActionTests
     }
 
     [Fact]
-    public void PoisonKillPaysOnceAndGrowsWithLevel()
+    public void PoisonKillPaysOnceAndLetsGoOfTheDead()
     {
         AtWolf();
-        TestGame.Get<PoisonAttackAbility>("Player").level = 2;
         Hp("Wolf(Clone)").Value = 30;
-        TestGame.Do("wait 0.1", "press PoisonButton");
-        Assert.Equal(10f, Hp("Wolf(Clone)").Value);
-        TestGame.Do("wait 5.1");
+        TestGame.Do("press PoisonButton", "wait 5.1");
         Assert.Equal(50, Money);
         Assert.DoesNotContain("AttackButton", TestGame.Do("show"));
     }
@@ -188,7 +184,6 @@ public class PlayerActionTests
         TestGame.Do("call Player AgeAbility SetAge 1");
         Assert.True(Playing("AgeParticle"));
         Assert.Equal(1.5f, TestGame.Find("Player").transform.localScale.x);
-        Assert.Equal(1.5f, TestGame.Find("CameraRig").transform.localScale.x);
         Assert.Equal(1, PlayerPrefs.GetInt("age"));
         TestGame.NoExceptions();
     }

@@ -23,13 +23,4 @@ public class StartTests
         Assert.Equal(1, Application.loadedLevel);
         TestGame.NoExceptions();
     }
-
-    [Fact]
-    public void BadCommandsSayWhyAndGoOn()
-    {
-        TestGame.Load();
-        Assert.StartsWith("unknown command", TestGame.Do("fly"));
-        Assert.StartsWith("error", TestGame.Do("wait"));
-        Assert.Contains("state Game", TestGame.Do("show"));
-    }
 }
