@@ -17,7 +17,7 @@ public class AnimationsHelper : MonoBehaviour {
 			foreach (CharacterAction characterAction in this.actions) {
 				// When the current clip stops, currentAction is resynced to whichever action owns
 				// the clip now playing.
-				if (characterAction.animationName == this.animation.clip.name) {
+				if (this.animation.IsPlaying(characterAction.animationName)) {
 					this.currentAction = characterAction;
 					break;
 				}

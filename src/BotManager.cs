@@ -71,9 +71,9 @@ public class BotManager : MonoBehaviour
 
         currentStep++;
 
-        // Wraps once the next slice would start past the list end; a bot added meanwhile is picked
-        // up on a later pass.
-        if (currentStep * botCheckStep > bots.Count)
+        // Wraps once the next slice would start at or past the list end; a bot added meanwhile is
+        // picked up on a later pass.
+        if (currentStep * botCheckStep >= bots.Count)
         {
             currentStep = 0;
         }
@@ -123,12 +123,14 @@ public class BotManager : MonoBehaviour
         while (true)
         {
             // Rebuilt every cycle from all waypoints minus the occupied ones, so points freed by
-            // RemoveBot become usable again.
+            // RemoveBot become usable again. The occupied ones are copied first, as RemoveBot may
+            // shrink the list while this waits at a yield.
             List<Transform> availableWayPoints = new List<Transform>(wayPoints);
+            List<Transform> occupiedWayPoints = new List<Transform>(spawnedTransforms);
 
-            for (int i = 0; i < spawnedTransforms.Count; i++)
+            for (int i = 0; i < occupiedWayPoints.Count; i++)
             {
-                availableWayPoints.Remove(spawnedTransforms[i]);
+                availableWayPoints.Remove(occupiedWayPoints[i]);
 
                 // Yields every third removal to spread the list scanning over several frames.
                 if (i%3 == 0)
@@ -168,6 +170,9 @@ public class BotManager : MonoBehaviour
                     yield return null;
                 }
             }
+
+            // A cycle that tried too few points to yield above still waits a frame.
+            yield return null;
         }
     }
 

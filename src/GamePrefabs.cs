@@ -113,8 +113,8 @@ public class GamePrefabs : MonoBehaviour
                 if (keepCount)
                 {
                     // The replacement is placed before the old point is returned to the pool, so
-                    // it always goes to a different point.
-                    SpawnItem(usefulPoints.RandomItem());
+                    // it goes to a different point while one is free, else to the old one.
+                    SpawnItem(usefulPoints.Count > 0 ? usefulPoints.RandomItem() : spawned[checkIndex].point);
                 }
 
                 usefulPoints.Add(spawned[checkIndex].point);

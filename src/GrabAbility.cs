@@ -38,10 +38,8 @@ public class GrabAbility : ActiveAbility
         triggerCollider.itemCheckers.Add(this);
 
         makeChildAbility = GetAbility<MakeChildAbility>();
-        // childs stays null when there is no MakeChildAbility, and Update indexes it whenever food
-        // is held.
-        if ( makeChildAbility != null )
-            childs = new List<ChildAbility>();
+        // Made also without a MakeChildAbility, since Update walks it whenever food is held.
+        childs = new List<ChildAbility>();
     }
 
     public override void Act()

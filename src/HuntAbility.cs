@@ -211,6 +211,7 @@ public class HuntAbility : ActiveAbility
                     }
                 }
 
+                AddDeactivator(this);
                 StartChecking();
             }
         }
@@ -277,8 +278,8 @@ public class HuntAbility : ActiveAbility
 
     public void ShowEnemyHealth(float value)
     {
-        if ( enemyHealthBar )
-            enemyHealthBar.fillAmount = value;
+        if ( !enemyHealthBar ) return;
+        enemyHealthBar.fillAmount = value;
         if ( showEnemiesHealthCoroutine != null ) this.StopCoroutine(showEnemiesHealthCoroutine);
         showEnemiesHealthCoroutine = StartCoroutine(ShowEnemiesHealthCoroutine());
     }

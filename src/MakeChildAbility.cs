@@ -220,11 +220,10 @@ public class MakeChildAbility : ActiveAbility
         animal.rb.velocity = Vector3.zero;
         animal.rb.isKinematic = false;
         rememberedFemale = female;
-        // The upper bound of the int Random.Range is exclusive and the loop runs to kid inclusive,
-        // so births are kid+1. With childsPerBirth 1 the range is (1,1), which gives 1, so two
-        // children are made.
-        int kid = Random.Range(1, childsPerBirth);
-        for (int i = 0; i <= kid; i++)
+        // The upper bound of the int Random.Range is exclusive, so a birth makes 1 to
+        // childsPerBirth children.
+        int kid = Random.Range(1, childsPerBirth + 1);
+        for (int i = 0; i < kid; i++)
             MakeChild(female);
 
         // The mate can be destroyed during the waits, so it is checked before its ally state

@@ -82,8 +82,11 @@ public class PredatorAbility : PassiveAbility
                 {
                     CheckAnimalTag(ref otherAnimal);
 
-                    eatAbility.food = Food.Check(item);
-                    eatAbility.CheckItem(item);
+                    if (eatAbility != null)
+                    {
+                        eatAbility.food = Food.Check(item);
+                        eatAbility.CheckItem(item);
+                    }
 
                     return true;
                 }
@@ -103,7 +106,7 @@ public class PredatorAbility : PassiveAbility
         base.UncheckItem(item);
 
         // The food is cleared only when this item was the one that activated eating.
-        if (eatAbility.RemoveActivator(item))
+        if (eatAbility != null && eatAbility.RemoveActivator(item))
         {
             eatAbility.food = null;
         }

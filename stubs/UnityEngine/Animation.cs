@@ -44,10 +44,11 @@ namespace UnityEngine
 
         public AnimationState this[string name] { get { return States.TryGetValue(name, out AnimationState s) ? s : null; } }
 
-        // The clip playing now, or the default clip when none plays.
+        // The default clip, as the inspector sets it (the first added one unless set).
         public AnimationClip clip
         {
-            get { Evaluate(); return current != null ? current.clip : defaultClip; }
+            get { return defaultClip; }
+            set { defaultClip = value; }
         }
 
         public void AddClip(AnimationClip clip, string newName)

@@ -157,7 +157,7 @@ namespace UnityEngine
                 c.destroyed = true;
                 if (c is MonoBehaviour b) Coroutine.StopAll(b);
             }
-            if (c0 != null) { c0.gameObject.comps.Remove(c0); return; }
+            if (!(c0 is null)) { c0.gameObject.comps.Remove(c0); return; }
             foreach (var g in all) g.destroyed = true;
             var t = ((GameObject)o).transform;
             if (!(t.parentT is null)) t.parentT.children.Remove(t);

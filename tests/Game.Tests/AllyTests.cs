@@ -75,7 +75,7 @@ public class AllyTests
         Assert.True(mate.iFuckedWithYou);
         Assert.Equal(Animal.Side.Neutral, mate.animal.side);
         Assert.Equal(0, PlayerPrefs.GetInt("alliesCount"));
-        Assert.Equal(2, Count("Child(Clone)"));
+        Assert.Equal(1, Count("Child(Clone)"));
         Assert.Equal(100, GameManager.Instance.scores);
         string shown = TestGame.Do("show");
         Assert.Contains("bar ChildTimerBar", shown);
@@ -134,15 +134,28 @@ public class AllyTests
         Assert.DoesNotContain(far, manager.bots);
         Assert.All(manager.bots, b => Assert.Contains(b.spawnPoint, manager.spawnedTransforms));
 
-        // 80 out no waypoint is in range; the spawning goes on yielding, and on the way back the
-        // bots come again.
+        // A bot removed while the spawning waits mid-scan leaves no point taken twice.
+        manager.maxActiveBots = 8;
+        for (int i = 0; i < 6; i++)
+        {
+            TestGame.Do("wait 0.1");
+            manager.bots.Find(b => b.spawnPoint == manager.spawnedTransforms[0]).transform.position = new Vector3(0, 0.5f, 100);
+            TestGame.Do("wait 0.1");
+            Assert.Equal(manager.spawnedTransforms.Distinct().Count(), manager.spawnedTransforms.Count);
+        }
+
+        // 80 out no waypoint is in range; the spawning goes on yielding, also when one cycle tries
+        // every point, and on the way back the bots come again.
         var player = TestGame.Find("Player").transform;
         player.position = new Vector3(0, 0.5f, 80);
-        TestGame.Do("wait 1");
+        manager.respawnSpeed = 10;
+        var frames = new System.Threading.Thread(() => TestGame.Do("wait 1")) { IsBackground = true };
+        frames.Start();
+        Assert.True(frames.Join(5000));
         Assert.Empty(manager.bots);
         player.position = new Vector3(0, 0.5f, 0);
         TestGame.Do("wait 1");
-        Assert.Equal(3, manager.bots.Count);
+        Assert.Equal(8, manager.bots.Count);
         TestGame.NoExceptions();
     }
 

@@ -73,7 +73,9 @@ public class CloudAnimationTests
         Assert.Equal("Wave", helper.currentAction.name);
         Assert.True(animation.IsPlaying("wave"));
 
-        // Wave must end: Idle waits behind it, then the current action follows the clip.
+        // Wave must end: Idle waits behind it, then the current action follows the clip playing,
+        // whatever the default clip.
+        animation.clip = animation["wave"].clip;
         TestGame.Do("call AnimatedProp AnimationsHelper SetBool Idle true");
         Assert.Equal("Wave", helper.currentAction.name);
         TestGame.Do("wait 1");

@@ -148,6 +148,29 @@ public class FoodTests
     }
 
     [Fact]
+    public void AGrabberWithoutYoungOrEatingTakesPreyAndHoldsFood()
+    {
+        TestGame.Load();
+        var holder = new GameObject("Holder");
+        holder.SetActive(false);
+        var grabber = Object.Instantiate(TestGame.Find("Player"), new Vector3(-7, 0.5f, 0.5f), Quaternion.identity, holder.transform);
+        Object.Destroy(grabber.GetComponent<MakeChildAbility>());
+        Object.Destroy(grabber.GetComponent<EatAbility>());
+        var rabbit = RabbitAt(-20);
+        rabbit.GetAbility<Health>().ApplyDamage(1000);
+        TestGame.Do("wait 0.1");
+        grabber.transform.parent = null;
+        rabbit.transform.position = new Vector3(-8, 0.5f, 0);
+        TestGame.Do("wait 0.1");
+
+        var grab = grabber.GetComponent<GrabAbility>();
+        grab.Act();
+        TestGame.Do("wait 3.5");
+        Assert.True(grab.foodInMouth.isBag);
+        TestGame.NoExceptions();
+    }
+
+    [Fact]
     public void FlowerTakesItsMaterialsFoodAndAMarkAbove()
     {
         TestGame.Load();
@@ -194,9 +217,15 @@ public class FoodTests
         Assert.All(placed, p => Assert.Contains(p, meatPoints));
 
         Object.Destroy(TestGame.Find("KeptMeat").transform.GetChild(1).gameObject);
+        // Kept with every point taken, the replacement goes to the freed point.
+        GamePrefabs.Instance.items[0].keepCount = true;
         Object.Destroy(TestGame.Find("SpawnedFood").transform.GetChild(0).gameObject);
         TestGame.Do("wait 0.2");
         Assert.Equal(meatPoints.Except(new[] { placed[1] }), Placed("KeptMeat").OrderBy(p => meatPoints.IndexOf(p)));
+        Assert.Equal(points, Placed("SpawnedFood").OrderBy(p => points.IndexOf(p)));
+        GamePrefabs.Instance.items[0].keepCount = false;
+        Object.Destroy(TestGame.Find("SpawnedFood").transform.GetChild(0).gameObject);
+        TestGame.Do("wait 0.2");
         Assert.Equal(2, Placed("SpawnedFood").Count);
         TestGame.NoExceptions();
     }
