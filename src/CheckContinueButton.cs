@@ -12,6 +12,7 @@ public class CheckContinueButton : MonoBehaviour
 	{
 		// The button stays enabled only outside scene 0 and when a network is reachable; otherwise
 		// it disables itself at the end of OnEnable.
+		isActive = false;
 		if (SceneManager.GetActiveScene().buildIndex != 0 && Application.internetReachability != NetworkReachability.NotReachable)
 		{
 			isActive = true;

@@ -25,6 +25,13 @@ public class GameRewardsController : MonoBehaviour
 
     void Awake()
     {
+        // The one of a reloaded scene goes, so the first keeps the rewards loaded from the cloud.
+        if ( Instance != this )
+        {
+            Destroy( gameObject );
+            return;
+        }
+
         // Survives scene loads, so the reward values loaded from the cloud persist.
         DontDestroyOnLoad( gameObject );
     }

@@ -5,6 +5,7 @@ public class Mission : MonoBehaviour
 {
     private GamePrefabs gamePrefabs;
     private static Mission instance;
+    private TaskType prevType = TaskType.None;
     public List<Task> tasks;
     public int currentTask;
 
@@ -43,8 +44,8 @@ public class Mission : MonoBehaviour
 
             currentTask = 0;
 
-            // Reached only when tasks is empty. There is a 20% chance it jumps to task 1;
-            // otherwise tasks are generated until one exists.
+            // Reached only when tasks is empty. There is a 20% chance it jumps to task 1; either
+            // way tasks are then generated until the current one exists.
             if (currentTask >= tasks.Count)
             {
                 if (UnityEngine.Random.value < 0.2f)
@@ -52,12 +53,10 @@ public class Mission : MonoBehaviour
                     currentTask = 1;
                     PlayerPrefs.SetInt("Mission_" + name + "_progress", 1);
                 }
-                else
+
+                while (currentTask >= tasks.Count)
                 {
-                    while (currentTask >= tasks.Count)
-                    {
-                        Generate();
-                    }
+                    Generate();
                 }
             }
 
@@ -73,7 +72,6 @@ public class Mission : MonoBehaviour
     private void Generate()
     {
         int difficulty = PlayerPrefs.GetInt("difficulty", 1);
-        TaskType prevType = TaskType.None;
 
         TaskType type = TaskType.None;
 

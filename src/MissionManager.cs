@@ -71,9 +71,9 @@ public class MissionManager : MonoBehaviour {
     }
 
     private void Update() {
-        // When age is active, the selected age index doubles as the mission index, so changing age
-        // switches the mission.
-        if (ageAbility != null && ageAbility.active && currentLevel != ageAbility.selected) {
+        // When age is active, the selected age index doubles as the mission index (wrapped to 0
+        // past the last, as SetMission does), so changing age switches the mission.
+        if (ageAbility != null && ageAbility.active && currentLevel != (ageAbility.selected < levels.Length ? ageAbility.selected : 0)) {
             SetMission(ageAbility.selected, true);
         }
     }

@@ -48,6 +48,7 @@ public class Task
 	public void ResetProgress()
 	{
 		this.progress = 0;
+		this.completed = false;
 	}
 
 	public bool SetProgress(TaskType progressType, int count)
@@ -59,11 +60,13 @@ public class Task
 		// The label is refreshed on every call, even when the type does not match, so a zero count
 		// just redraws it.
 		MissionManager.Instance.SetProgress(this.name, (this.neededProgress != 0) ? (this.progress + "/" + this.neededProgress) : string.Empty);
-		// Reaching the goal pays 50 money and advances the mission; callers rely on the true
-		// return.
+		// Reaching the goal pays 50 money once and advances the mission, also past a completed
+		// task made current again; callers rely on the true return.
 		if (this.progress >= this.neededProgress)
 		{
-			GameCore.GameManager.Instance.AddMoney(50);
+			if (!this.completed)
+				GameCore.GameManager.Instance.AddMoney(50);
+			this.completed = true;
 			Mission.Instance.NextTask();
 			return true;
 		}

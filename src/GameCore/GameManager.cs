@@ -477,6 +477,7 @@ namespace GameCore
                                 if (currentPanel.useMainCam && !panel.useMainCam)
                                 {
                                     cameraMain.targetTexture = mainScreenRenderTexture;
+                                    if (tempTexture2D != null) Destroy(tempTexture2D);
                                     tempTexture2D = RTImage(cameraMain);
                                     cameraMain.targetTexture = null;
                                     backgroundCamImage.texture = mainScreenRenderTexture;

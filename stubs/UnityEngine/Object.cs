@@ -144,6 +144,8 @@ namespace UnityEngine
         internal static void DestroyNow(Object o)
         {
             if (o is null || o.destroyed || o is Transform) return;
+            // An asset (a texture, say) has no object or messages: it just goes.
+            if (!(o is Component) && !(o is GameObject)) { o.destroyed = true; return; }
             var c0 = o as Component;
             var all = new List<GameObject>();
             if (c0 == null) Tree((GameObject)o, all);

@@ -169,6 +169,8 @@ public class AllyTests
         Start("alliesCount 1", "MissionsMode 1");
         TestGame.Do("call Player AgeAbility SetAge 1", "wait 0.5");
         Assert.Contains("text MissionName: Kill 1 predators", TestGame.Do("show"));
+        // Credited once, though the mission's start makes that task current again.
+        Assert.Equal(50, GameManager.Instance.scores);
         TestGame.NoExceptions();
     }
 

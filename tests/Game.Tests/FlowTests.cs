@@ -20,8 +20,11 @@ public class FlowTests
         TestGame.Do("press ResumeButton", "press ShopButton");
         Assert.Equal("ShopPanel OtherCamera BackgroundImage 0", Shown());
         Assert.Same(gm.mainScreenRenderTexture, gm.backgroundCamImage.texture);
+        var frame = gm.tempTexture2D;
         TestGame.Do("press ShopCloseButton", "press MapButton");
         Assert.Equal("MapPanel MapCamera OtherCamera BackgroundImage 0", Shown());
+        // Each frozen frame replaces the one before.
+        Assert.True(frame == null && gm.tempTexture2D != null);
         TestGame.Do("press MapCloseButton");
         Assert.Equal("GamePanel MainCamera 1", Shown());
         Assert.Equal(new[] { "TapPause GameWindow", "TapResume PauseWindow", "TapShop GameWindow", "TapResume ShopWindow" },

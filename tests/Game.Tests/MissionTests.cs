@@ -1,3 +1,4 @@
+using System.Linq;
 using GameCore;
 using UnityEngine;
 using Xunit;
@@ -69,6 +70,12 @@ public class MissionTests
         string shown = TestGame.Do("show");
         Assert.Contains("text MissionName: Find a female", shown);
         Assert.Contains("money 50,", shown);
+
+        // An age past the last mission plays the first one, and keeps its progress.
+        var age = TestGame.Get<AgeAbility>("Player");
+        age.ages = age.ages.Concat(new[] { new AgeAbility.Age() }).ToArray();
+        TestGame.Do("call Player AgeAbility SetAge 3", "wait 0.2", "call GameManager GameManager Win", "call GameManager GameManager ButtonPause false", "wait 0.2");
+        Assert.Equal(1, TestGame.Get<Mission>("Mission0").currentTask);
         TestGame.NoExceptions();
     }
 
@@ -87,6 +94,22 @@ public class MissionTests
         TestGame.Do("call GameManager GameManager ButtonRestart", "wait 0.2");
         Assert.Equal(0, PlayerPrefs.GetInt("Mission_Mission0_progress"));
         Assert.Contains("text MissionName: Eat 1 times", TestGame.Do("show"));
+        TestGame.NoExceptions();
+    }
+
+    [Fact]
+    public void AMissionWithoutTasksGeneratesUpToTheOneItStartsAt()
+    {
+        TestGame.Load();
+        TestGame.Do("pref MissionsMode 1");
+        EngineHost.Host.LoadScene("Game");
+        var mission = MissionManager.Instance.currentMission;
+        mission.tasks.Clear();
+        // With this seed the mission takes its one-in-five start at task 1.
+        Random.InitState(14);
+        TestGame.Do("wait 0.1");
+        Assert.Equal(1, mission.currentTask);
+        Assert.Contains("text MissionName: " + mission.tasks[1].name, TestGame.Do("show"));
         TestGame.NoExceptions();
     }
 
