@@ -222,7 +222,7 @@ public static class Scenes
         bots.minBotSpawnDistance = 5;
         bots.maxBotSpawnDistance = 40;
         bots.maxActiveBots = 3;
-        // Fewer tries a frame than waypoints, so the spawn loop yields also when none is in range.
+        // Fewer tries a frame than waypoints.
         bots.respawnSpeed = 5;
         bots.allysCount = 1;
         bots.wayPointsContainer = Obj("WayPoints").transform;
