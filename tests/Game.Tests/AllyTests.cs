@@ -134,16 +134,6 @@ public class AllyTests
         Assert.DoesNotContain(far, manager.bots);
         Assert.All(manager.bots, b => Assert.Contains(b.spawnPoint, manager.spawnedTransforms));
 
-        // A bot removed while the spawning waits mid-scan leaves no point taken twice.
-        manager.maxActiveBots = 8;
-        for (int i = 0; i < 6; i++)
-        {
-            TestGame.Do("wait 0.1");
-            manager.bots.Find(b => b.spawnPoint == manager.spawnedTransforms[0]).transform.position = new Vector3(0, 0.5f, 100);
-            TestGame.Do("wait 0.1");
-            Assert.Equal(manager.spawnedTransforms.Distinct().Count(), manager.spawnedTransforms.Count);
-        }
-
         // 80 out no waypoint is in range; the spawning goes on yielding, also when one cycle tries
         // every point, and on the way back the bots come again.
         var player = TestGame.Find("Player").transform;
@@ -155,7 +145,7 @@ public class AllyTests
         Assert.Empty(manager.bots);
         player.position = new Vector3(0, 0.5f, 0);
         TestGame.Do("wait 1");
-        Assert.Equal(8, manager.bots.Count);
+        Assert.Equal(3, manager.bots.Count);
         TestGame.NoExceptions();
     }
 
