@@ -26,13 +26,10 @@ namespace UnityEngine
         public float volume = 1f;
 
         public bool isPlaying { get; private set; }
-        bool paused;
 
-        public void Play() { isPlaying = true; paused = false; }
-        public void Pause() { paused |= isPlaying; isPlaying = false; }
-        // Only a paused source plays on; one never started stays silent.
-        public void UnPause() { isPlaying |= paused; paused = false; }
-        public void Stop() { isPlaying = false; paused = false; }
+        public void Play() { isPlaying = true; }
+        public void Pause() { isPlaying = false; }
+        public void Stop() { isPlaying = false; }
     }
 
     public class AudioListener : Behaviour
