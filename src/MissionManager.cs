@@ -60,7 +60,7 @@ public class MissionManager : MonoBehaviour {
 
         // This subscription must be moved whenever currentMission changes, as NextMission does, or
         // wins would complete tasks on an inactive mission.
-        HdZT5983INP5344khiTl5712VDefcLRmGJtgq.OnWinLevel += currentMission.CompleteCurrentTask;
+        LevelEvents.OnWinLevel += currentMission.CompleteCurrentTask;
     }
 
     private void OnEnable() {
@@ -137,11 +137,11 @@ public class MissionManager : MonoBehaviour {
             i = 0;
         }
 
-        HdZT5983INP5344khiTl5712VDefcLRmGJtgq.OnWinLevel -= currentMission.CompleteCurrentTask;
+        LevelEvents.OnWinLevel -= currentMission.CompleteCurrentTask;
         currentMission.gameObject.SetActive(false);
         levels[i].gameObject.SetActive(true);
         currentMission = levels[i];
-        HdZT5983INP5344khiTl5712VDefcLRmGJtgq.OnWinLevel += currentMission.CompleteCurrentTask;
+        LevelEvents.OnWinLevel += currentMission.CompleteCurrentTask;
         PlayerPrefs.SetInt("currentLevel", i);
 
         CheckEvent();
@@ -162,11 +162,11 @@ public class MissionManager : MonoBehaviour {
             index = 0;
         }
 
-        HdZT5983INP5344khiTl5712VDefcLRmGJtgq.OnWinLevel -= currentMission.CompleteCurrentTask;
+        LevelEvents.OnWinLevel -= currentMission.CompleteCurrentTask;
         currentMission.gameObject.SetActive(false);
         levels[index].gameObject.SetActive(true);
         currentMission = levels[index];
-        HdZT5983INP5344khiTl5712VDefcLRmGJtgq.OnWinLevel += currentMission.CompleteCurrentTask;
+        LevelEvents.OnWinLevel += currentMission.CompleteCurrentTask;
         currentLevel = index;
 
         // Mission.Instance is used here right after the swap, so the age reset depends on it
@@ -185,6 +185,6 @@ public class MissionManager : MonoBehaviour {
     }
 
     public void OnDestroy() {
-        HdZT5983INP5344khiTl5712VDefcLRmGJtgq.OnWinLevel -= currentMission.CompleteCurrentTask;
+        LevelEvents.OnWinLevel -= currentMission.CompleteCurrentTask;
     }
 }

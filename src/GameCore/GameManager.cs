@@ -264,7 +264,7 @@ namespace GameCore
             {
                 PlayerPrefs.SetInt("levelStars" + PlayerPrefs.GetInt("currentLevel").ToString(), stars);
             }
-            HdZT5983INP5344khiTl5712VDefcLRmGJtgq.WinLevel();
+            LevelEvents.WinLevel();
         }
 
         public void Lose()

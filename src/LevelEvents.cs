@@ -1,6 +1,6 @@
 using System;
 
-public static class HdZT5983INP5344khiTl5712VDefcLRmGJtgq
+public static class LevelEvents
 {
     public static event Action OnWinLevel;
 
