@@ -18,7 +18,7 @@ public static class Program
     {
         Host.Reset();
         // The start's settings: CHEATS=1 turns the cheats build switch on; DEVICE_MEMORY=MB sets the device's memory.
-        JQNJHCP1532XNcxB5123o3691.cheats = Environment.GetEnvironmentVariable("CHEATS") == "1";
+        BuildFlags.cheats = Environment.GetEnvironmentVariable("CHEATS") == "1";
         var memory = Environment.GetEnvironmentVariable("DEVICE_MEMORY");
         if (memory != null) Host.SetMemory(int.Parse(memory, CultureInfo.InvariantCulture));
         Scenes.Register();

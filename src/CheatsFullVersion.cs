@@ -26,7 +26,7 @@ public class CheatsFullVersion : MonoBehaviour
 
     void Update()
     {
-        if (!isCheatsActivated && JQNJHCP1532XNcxB5123o3691.cheats)
+        if (!isCheatsActivated && BuildFlags.cheats)
 		{
 			if (Input.GetMouseButtonDown(0))
 			{

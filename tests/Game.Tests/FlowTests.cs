@@ -121,7 +121,7 @@ public class FlowTests
         var cheats = TestGame.Find("CheatsContainer");
         TestGame.Do(Taps(10));
         Assert.False(cheats.activeSelf);
-        JQNJHCP1532XNcxB5123o3691.cheats = true;
+        BuildFlags.cheats = true;
         try
         {
             TestGame.Do(Taps(9).Concat(new[] { "tap 640 50" }).Concat(Taps(9)).Concat(new[] { "wait 3.1", "tap 1200 50" }).Concat(Taps(9)).ToArray());
@@ -136,7 +136,7 @@ public class FlowTests
         }
         finally
         {
-            JQNJHCP1532XNcxB5123o3691.cheats = false;
+            BuildFlags.cheats = false;
         }
         TestGame.NoExceptions();
     }

@@ -1,0 +1,4 @@
+public static class BuildFlags
+{
+    public static bool cheats;
+}

@@ -1,4 +1,0 @@
-public static class JQNJHCP1532XNcxB5123o3691
-{
-    public static bool cheats;
-}
