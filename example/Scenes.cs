@@ -373,7 +373,7 @@ public static class Scenes
         lose.AddComponent<OpenLosePanel>().DeadAnimalImage = deadAnimal;
         var resume = Btn("ContinueButton", lose.transform, null);
         resume.gameObject.AddComponent<CheckContinueButton>();
-        var ad = resume.gameObject.AddComponent<XPPuCRDflAv2580csKrO50624076uWsomA>();
+        var ad = resume.gameObject.AddComponent<RewardedVideoButton>();
         resume.onClick.AddListener(ad.Show);
         Btn("LoseRestartButton", lose.transform, gm.ButtonRestart);
         Btn("LoseMenuButton", lose.transform, gm.ButtonMainMenu);

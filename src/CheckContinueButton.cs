@@ -5,7 +5,7 @@ using UnityEngine.Events;
 public class CheckContinueButton : MonoBehaviour
 {
 	public ShopItem DeadAnimalImage = null;
-	XPPuCRDflAv2580csKrO50624076uWsomA reward;
+	RewardedVideoButton reward;
 	bool isActive = false;
 
 	void OnEnable()
@@ -16,7 +16,7 @@ public class CheckContinueButton : MonoBehaviour
 		if (SceneManager.GetActiveScene().buildIndex != 0 && Application.internetReachability != NetworkReachability.NotReachable)
 		{
 			isActive = true;
-			reward = GetComponent<XPPuCRDflAv2580csKrO50624076uWsomA>();
+			reward = GetComponent<RewardedVideoButton>();
 			if (reward)
 			{
 				reward.onShow.AddListener(Resurrect);

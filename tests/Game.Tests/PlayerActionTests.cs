@@ -204,7 +204,7 @@ public class PlayerActionTests
     public void ContinueNeedsRewardTypeOneAndNetwork()
     {
         TestGame.Load();
-        TestGame.Get<XPPuCRDflAv2580csKrO50624076uWsomA>("ContinueButton").rewardType = 2;
+        TestGame.Get<RewardedVideoButton>("ContinueButton").rewardType = 2;
         Assert.Contains("state Lose", TestGame.Do("call Player Health ApplyDamage 150", "press ContinueButton", "show"));
         TestGame.Load();
         Host.SetReachability(NetworkReachability.NotReachable);
