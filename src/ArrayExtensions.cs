@@ -15,41 +15,41 @@ public static class ArrayExtensions {
 	}
 
 	public static T[] RandomArray<T>(this T[] array, int count) {
-		T[] array2 = new T[count];
+		T[] randomArray = new T[count];
 		for (int i = 0; i < count; i++) {
 			// Uniqueness is only enforced when count is below the length; otherwise duplicates are
 			// allowed so the retry loop can always finish.
 			if (count < array.Length) {
-				T t = array.RandomItem<T>();
+				T item = array.RandomItem();
 				// Contains skips null slots, so null elements can repeat.
-				while (array2.Contains(t)) {
-					t = array.RandomItem<T>();
+				while (randomArray.Contains(item)) {
+					item = array.RandomItem();
 				}
-				array2[i] = t;
+				randomArray[i] = item;
 			} else {
-				array2[i] = array.RandomItem<T>();
+				randomArray[i] = array.RandomItem();
 			}
 		}
-		return array2;
+		return randomArray;
 	}
 
 	public static T[] RandomArray<T>(this T[] array, int count, bool canRepeat) {
-		T[] array2 = new T[count];
+		T[] randomArray = new T[count];
 		for (int i = 0; i < count; i++) {
 			if (count < array.Length) {
-				T t = array.RandomItem<T>();
+				T item = array.RandomItem();
 				// With canRepeat set this behaves like plain random picks.
 				if (!canRepeat) {
-					while (array2.Contains(t)) {
-						t = array.RandomItem<T>();
+					while (randomArray.Contains(item)) {
+						item = array.RandomItem();
 					}
 				}
-				array2[i] = t;
+				randomArray[i] = item;
 			} else {
-				array2[i] = array.RandomItem<T>();
+				randomArray[i] = array.RandomItem();
 			}
 		}
-		return array2;
+		return randomArray;
 	}
 
 	public static bool Contains<T>(this T[] array, T obj) {

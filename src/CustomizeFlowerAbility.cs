@@ -32,12 +32,12 @@ public class CustomizeFlowerAbility : CustomizeAbillity
         if (renderers == null)
             AbilityAwake();
 
-        int i = materials.Length;
-        int j = 0;
+        int materialsCount = materials.Length;
+        int tries = 0;
         Material mat;
-        if (i > 0 && renderers.Length > 0)
+        if (materialsCount > 0 && renderers.Length > 0)
         {
-            if (i == 1)
+            if (materialsCount == 1)
             {
                 selected = 0;
             }
@@ -49,7 +49,7 @@ public class CustomizeFlowerAbility : CustomizeAbillity
                 {
                     float rndFloat = Random.Range(0f, 1000f) * 0.001f;
                     float smallProb = 0;
-                    for(int k = 0; k < i; k++)
+                    for(int k = 0; k < materialsCount; k++)
                     {
                         // A range of 0 never wins, because it is not greater than the starting
                         // smallProb of 0.
@@ -60,8 +60,8 @@ public class CustomizeFlowerAbility : CustomizeAbillity
                         }
                     }
 
-                    j++;
-                    if (j >= 3) selected = 0;
+                    tries++;
+                    if (tries >= 3) selected = 0;
                 } while (selected < 0);
             }
             mat = materials[selected].material;

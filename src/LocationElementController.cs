@@ -3,17 +3,17 @@ using UnityEngine;
 
 public class LocationElementController : MonoBehaviour
 {
-	private int num;
+	private int childCount;
 	private Transform selfTransform;
 	public List<Transform> childElements = new List<Transform>();
 	
 	void Awake()
 	{
 		selfTransform = transform;
-		num = selfTransform.childCount;
-		if(num > 0)
+		childCount = selfTransform.childCount;
+		if(childCount > 0)
 		{
-			for(int i = 0; i < num; i++)
+			for(int i = 0; i < childCount; i++)
 			{
 				childElements.Add(selfTransform.GetChild(i));
 			}
@@ -22,7 +22,7 @@ public class LocationElementController : MonoBehaviour
 
 	void OnEnable()
 	{
-		if(num > 0)
+		if(childCount > 0)
 		{
 			// Memory is in MB; up to 512 MB hides every third child, and up to 2048 MB hides every
 			// second child.
@@ -40,7 +40,7 @@ public class LocationElementController : MonoBehaviour
 
 			if(quality != 1)
 			{
-				for (int i = 0; i < num; i++)
+				for (int i = 0; i < childCount; i++)
 				{
 					// Index 0 is always hidden on low-memory devices. Children hidden this way are
 					// never reactivated here.
