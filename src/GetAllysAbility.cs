@@ -174,16 +174,16 @@ public class GetAllysAbility : ActiveAbility
 
         if ( animalItem != null && animalItem.side == animal.side )
         {
-            var isAlly = animalItem.GetAbility<AllyAbility>();
+            var allyAbility = animalItem.GetAbility<AllyAbility>();
             // Only active animals that are not yet allies qualify; a missing Health counts as
             // alive.
-            bool isActive = isAlly != null && isAlly.active && isAlly.isAlly == false;
+            bool isActive = allyAbility != null && allyAbility.active && allyAbility.isAlly == false;
             var health = animalItem.GetAbility<Health>();
             bool isAlive = health == null || health.Value > 0.0f;
 
             if ( isActive && isAlive )
             {
-                AddActivator(isAlly);
+                AddActivator(allyAbility);
                 return true;
             }
         }

@@ -152,7 +152,7 @@ public class GrabAbility : ActiveAbility
                     isChildExist = true;
             }
 
-            if ( makeChildAbility != null && isChildExist != false )
+            if ( makeChildAbility != null && isChildExist )
                 buttonImage.sprite = feedSprite;
             else
                 buttonImage.sprite = releaseSprite;

@@ -58,7 +58,7 @@ public class LoadingText : MonoBehaviour
         loadingText.text = loadText;
         // The time mode is sampled once at start, so a later change to timeScale does not switch
         // the wait type.
-        bool isTimeOff = (Time.timeScale == 0) ? true : false;
+        bool isTimeOff = Time.timeScale == 0;
 
         while (isLoading)
         {

@@ -112,7 +112,7 @@ public class MakeChildAbility : ActiveAbility
                 var _home = activ as GameObject;
 
                 if (_home != null)
-                    if (_home.gameObject.CompareTag("Home"))
+                    if (_home.CompareTag("Home"))
                     {
                         home = _home.transform;
                         break;
@@ -222,8 +222,8 @@ public class MakeChildAbility : ActiveAbility
         rememberedFemale = female;
         // The upper bound of the int Random.Range is exclusive, so a birth makes 1 to
         // childsPerBirth children.
-        int kid = Random.Range(1, childsPerBirth + 1);
-        for (int i = 0; i < kid; i++)
+        int kids = Random.Range(1, childsPerBirth + 1);
+        for (int i = 0; i < kids; i++)
             MakeChild(female);
 
         // The mate can be destroyed during the waits, so it is checked before its ally state
@@ -256,22 +256,18 @@ public class MakeChildAbility : ActiveAbility
 
     public void LoadGrownsChilds()
     {
-        int change = 0;
-        change = PlayerPrefs.GetInt("grownChildsCount");
+        int grownChildsCount = PlayerPrefs.GetInt("grownChildsCount");
 
-        for (int i = 0; i < change; i++)
+        for (int i = 0; i < grownChildsCount; i++)
         {
-            string sss = PlayerPrefs.GetString("grownChild_" + i.ToString());
-
             // Every loaded grown child spawns at the same spot, 2 right and 1 up from the player;
-            // the saved position string is read but not used.
+            // the saved position strings are not read.
             Vector3 pos = Player.Instance.transform.position + (Vector3.up + Vector3.right * 2f);
             var child = MakeChild();
             child.ForceStart();
             child.animal.transform.position = pos;
 
-            var a = new GrownChild(child, pos);
-            grownChilds.Add(a);
+            grownChilds.Add(new GrownChild(child, pos));
 
             child.GrowUp();
         }
@@ -279,16 +275,14 @@ public class MakeChildAbility : ActiveAbility
 
     public void AddGrownChild(ChildAbility grownChild)
     {
-        int change = 0;
-        change = PlayerPrefs.GetInt("grownChildsCount");
+        int grownChildsCount = PlayerPrefs.GetInt("grownChildsCount");
 
-        var a = new GrownChild(grownChild, grownChild.animal.transform.position);
-        grownChilds.Add(a);
+        grownChilds.Add(new GrownChild(grownChild, grownChild.animal.transform.position));
 
-        // The count goes up by one, but only the first 'change' entries are written, so the newest
-        // position is not saved until a later rewrite.
-        PlayerPrefs.SetInt("grownChildsCount", change + 1);
-        for (int i = 0; i < change; i++)
+        // The count goes up by one, but only the first grownChildsCount entries are written, so the
+        // newest position is not saved until a later rewrite.
+        PlayerPrefs.SetInt("grownChildsCount", grownChildsCount + 1);
+        for (int i = 0; i < grownChildsCount; i++)
         {
             PlayerPrefs.SetString("grownChild_" + i.ToString(), grownChilds[i].position.ToString());
         }
@@ -300,13 +294,6 @@ public class MakeChildAbility : ActiveAbility
 
     public void RemoveGrownChild(ChildAbility grownChild)
     {
-        int change = 0;
-        change = PlayerPrefs.GetInt("grownChildsCount");
-
-
-
-        var a = new GrownChild(grownChild, grownChild.animal.transform.position);
-
         for (int i = 0; i < grownChilds.Count; i++)
         {
             if (grownChilds[i].child == grownChild)
@@ -333,7 +320,7 @@ public class MakeChildAbility : ActiveAbility
     /// </summary>
     ChildAbility MakeChild(AllyAbility female = null)
     {
-        var child = Instantiate(GamePrefabs.Instance.childBot, animal.transform.position + 0.1f * Vector3.up, Quaternion.identity) as GameObject;
+        var child = Instantiate(GamePrefabs.Instance.childBot, animal.transform.position + 0.1f * Vector3.up, Quaternion.identity);
         var childAnimal = child.GetComponent<Animal>();
         var childAbility = childAnimal.GetAbility<ChildAbility>();
         if (childAbility != null)
@@ -357,15 +344,15 @@ public class MakeChildAbility : ActiveAbility
     /// </summary>
     public void AllGrowUp()
     {
-        var childAbility = false;
+        var firstGrown = false;
         foreach (var child in childs)
         {
-            if (!childAbility)
+            if (!firstGrown)
             {
                 child.GrowUp();
 
                 AddGrownChild(child);
-                childAbility = true;
+                firstGrown = true;
             }
             else
             {

@@ -35,7 +35,7 @@ namespace GameCore
         public Panel[] panels;
         protected Panel currentPanel;
 
-        [HeaderAttribute("Game Parameters")]
+        [Header("Game Parameters")]
         public int ScoresOnCurrentLevel;
         /// <summary>
         /// Holds the coin balance and mirrors PlayerPrefs "scores".
@@ -46,7 +46,7 @@ namespace GameCore
         public int standartReward = 100;
         public int paidVersionStartMoney = 10000;
 
-        [HeaderAttribute("GUI")]
+        [Header("GUI")]
         public GameObject[] starsEnabled;
         public GameObject[] starsDisabled;
         public GameObject noMoneyPanel;
@@ -55,7 +55,7 @@ namespace GameCore
         Coroutine infoCoroutine;
         public Text textScores;
 
-        [HeaderAttribute("Main Camera")]
+        [Header("Main Camera")]
         public Camera cameraMain;
         public Camera otherCamera;
         public RawImage backgroundCamImage;
@@ -65,7 +65,7 @@ namespace GameCore
 
         public AudioListener cameraAudioListener;
 
-        [HeaderAttribute("Sounds")]
+        [Header("Sounds")]
         public AudioSource soundEffects;
         public AudioSource music;
 
@@ -125,8 +125,8 @@ namespace GameCore
             MissionManager.Instance.Restart();
 
             // MakeChildAbility is optional, so it is restarted only when present.
-            MakeChildAbility MC = Player.Instance.GetAbility<MakeChildAbility>();
-            if (MC != null)  MC.Restart();
+            MakeChildAbility makeChildAbility = Player.Instance.GetAbility<MakeChildAbility>();
+            if (makeChildAbility != null)  makeChildAbility.Restart();
         }
 
         public void ButtonRestart()
@@ -371,7 +371,6 @@ namespace GameCore
         {
             SetGameState(GameState.Game);
             Time.timeScale = 1;
-            bool gameMode = PlayerPrefs.GetInt("MissionsMode") == 1;
         }
 
 		/// <summary>
